@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public static class Bezier {
+
+	/// <summary>
+	/// Quadratic curve. t is clamped to [0,1], so t = 1.5 returns p2.
+	/// </summary>
+	public static Vector3 GetPoint(Vector3 p0, Vector3 p1, Vector3 p2, float t) {
+		t = Mathf.Clamp01(t);
+		float oneMinusT = 1f - t;
+		return oneMinusT * oneMinusT * p0 + 2f * oneMinusT * t * p1 + t * t * p2;
+	}
+
+	/// <summary>
+	/// Returns the tangent, unnormalized; its length grows with the control point spacing.
+	/// </summary>
+	public static Vector3 GetFirstDerivative(Vector3 p0, Vector3 p1, Vector3 p2, float t) {
+		return 2f * (1f - t) * (p1 - p0) + 2f * t * (p2 - p1);
+	}
+
+    //CUBIC
+    public static Vector3 GetPoint (Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t){
+		t = Mathf.Clamp01 (t);
+		float oneMinusT = 1f - t;
+		return
+			oneMinusT * oneMinusT * oneMinusT * p0 +
+			3f * oneMinusT * oneMinusT * t * p1 +
+			3f * oneMinusT * t * t * p2 +
+			t * t * t * p3;
+	}
+
+	/// <summary>
+	/// Cubic tangent with t clamped like GetPoint; at t = 0 it is 3 * (p1 - p0).
+	/// </summary>
+	public static Vector3 GetFirstDerivative (Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t) {
+		t = Mathf.Clamp01(t);
+		float oneMinusT = 1f - t;
+		return 
+			3f * oneMinusT * oneMinusT * (p1 - p0) +
+			6f * oneMinusT * t * (p2 - p1) +
+			3f * t * t * (p3 - p2);
+	}
+}
