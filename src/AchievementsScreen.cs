@@ -82,7 +82,7 @@ public class AchievementsScreen : UIScreen
         {
             // These types get no medal and no sprite slot, and they don't count toward the grand
             // prize.
-            if (m == Achievements.AchievementType.NONE || m == Achievements.AchievementType.COUNT || m == Achievements.AchievementType.Sonic)
+            if (m == Achievements.AchievementType.None || m == Achievements.AchievementType.COUNT || m == Achievements.AchievementType.Sonic)
                 continue;
 
 

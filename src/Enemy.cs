@@ -227,7 +227,7 @@ public class Enemy : DestroyableObject {
 				// The counter rises every frame the enemy is near the camera, so the introduction
 				// fires only on the frame it becomes 1.
 				PlayerData.SeenEnemyTypes[enemyType]++;
-				if (PlayerData.SeenEnemyTypes[enemyType] == 1 && enemyType != EnemyManager.EnemyType.BULLDOZER 
+				if (PlayerData.SeenEnemyTypes[enemyType] == 1 && enemyType != EnemyManager.EnemyType.BULDOGER 
 					&& enemyType != EnemyManager.EnemyType.TELEPORT_TANK)
 					enemyManager.ShowEnemyIntroduction(this);
 			}

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class PlayAudioOnEnable : MonoBehaviour
 {
-    [SerializeField] private SoundCollection soundFromCollection = null;
+    [SerializeField] private SoundCollection soundFromCollection = default;
     [SerializeField] private string soundByName = null;
     [SerializeField] private float delay = 0;
 

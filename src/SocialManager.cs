@@ -144,7 +144,7 @@ public class SocialManager : PersistentSingleton<SocialManager>
 
     }
 
-    public void GetScores(Level level, LeaderboardCollection collection)
+    public void GetScores(Level level, LeaderboardCollection collection = LeaderboardCollection.Public)
     {
         AuthCheck();
         Debug.Log("GETTING SCORES");

@@ -246,6 +246,7 @@ public class StreakManager : Singleton<StreakManager>
     public void AddStrikeToList(StreakType type)
     {
         PlayerData.TotalStatistics.streaks[type]++;
+        ScreenManager.GetScreen<StreakScreen>().DisplayStreak(streakData[type]);
         // Streak names double as achievement names: only streaks whose name is also an
         // AchievementType trigger an achievement check.
         if (System.Enum.IsDefined(typeof(Achievements.AchievementType), type.ToString()))

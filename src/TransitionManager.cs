@@ -65,12 +65,12 @@ public class TransitionManager : PersistentSingleton<TransitionManager>
         StartCoroutine (InstantiateWithDelay (CrossFadeObject, delay, false));
     }
 
-    public void FadeIn (float delay)
+    public void FadeIn (float delay = 0f)
     {
         StartCoroutine (InstantiateWithDelay (FadeInObject, delay, false));
     }
 
-    public void FadeOut (float delay)
+    public void FadeOut (float delay = 0f)
     {
         StartCoroutine (InstantiateWithDelay (FadeOutObject, delay, true));
     }

@@ -1,0 +1,468 @@
+// The start: does the engine's part for the game's one scene and no more. It builds the scene's
+// objects with the game's own components, registers the prefabs and art the game loads through
+// Resources, and runs frames of 1/60 s, delivering the player's device from standard input and the
+// intro's two animation events. It holds no game logic.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The game's one scene, as the engine's scene loader would build it. A null serialized field of an
+/// engine type gets a blank child object carrying that component (or blank art); one of a game
+/// component type gets the scene's object of that type, or a blank child of its own when the scene
+/// holds none. Serialized lists, arrays and [Serializable] classes start empty, as the engine's
+/// serializer gives them. Only arrays and values the code needs are set by hand.
+/// </summary>
+public static class GameScene
+{
+    static readonly Assembly GameCode = typeof(GameManager).Assembly;
+    static readonly Assembly Engine = typeof(GameObject).Assembly;
+    const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+    /// <summary>The screens in ScreenManager.screens; those after the first BaseScreen are its children.</summary>
+    public static readonly Type[] Screens =
+    {
+        typeof(IntroScreen), typeof(MenuScreen), typeof(TutorialScreen), typeof(HUDScreen), typeof(StreakScreen),
+        typeof(SpeechBubblesScreen), typeof(BackgroundPopupScreen), typeof(PauseScreen), typeof(ContinueScreen),
+        typeof(ProcessingScreen), typeof(NotifierScreen), typeof(EnemyTutorialScreen), typeof(PowerUpTutorialScreen),
+        typeof(NGPromoScreen), typeof(PopupManager), typeof(BaseScreen),
+        typeof(OverlaySubScreen), typeof(SummaryScreen), typeof(OptionsScreen), typeof(AchievementsScreen),
+        typeof(TankpediaScreen), typeof(CustomizationScreen), typeof(TankProgressScreen), typeof(PowerupsScreen),
+        typeof(ScoresScreen), typeof(BoostModeScreen),
+    };
+
+    static readonly Dictionary<EnemyManager.EnemyType, Type> EnemyClasses = new Dictionary<EnemyManager.EnemyType, Type>
+    {
+        { EnemyManager.EnemyType.TANK, typeof(EnemyTank) }, { EnemyManager.EnemyType.HELI, typeof(EnemyHeli) },
+        { EnemyManager.EnemyType.BULDOGER, typeof(EnemyBuldozer) }, { EnemyManager.EnemyType.BIG_TANK, typeof(EnemyTank) },
+        { EnemyManager.EnemyType.JUMPING_TRUCK, typeof(EnemyJumpingTruck) }, { EnemyManager.EnemyType.MOVING_HELI, typeof(EnemyMovingHeli) },
+        { EnemyManager.EnemyType.SPIKES, typeof(EnemyTank) }, { EnemyManager.EnemyType.SHOOTING_TANK, typeof(EnemyShootingTank) },
+        { EnemyManager.EnemyType.MINER_HELI, typeof(EnemyMinerHeli) }, { EnemyManager.EnemyType.LONGNOSE, typeof(EnemyShootingTank) },
+        { EnemyManager.EnemyType.MEGAHOG, typeof(EnemyTank) }, { EnemyManager.EnemyType.HELI_BULDOGER, typeof(EnemyHeli) },
+        { EnemyManager.EnemyType.MINI_TANK, typeof(EnemyTank) }, { EnemyManager.EnemyType.MINI_SHOOTING_TANK, typeof(EnemyShootingTank) },
+        { EnemyManager.EnemyType.ADHD_TANK, typeof(EnemyADHDTank) }, { EnemyManager.EnemyType.MOLE_TANK, typeof(EnemyMoleTank) },
+        { EnemyManager.EnemyType.MINI_JUMPING_PACK, typeof(EnemyJumpingTruck) }, { EnemyManager.EnemyType.MISSILE_TANK, typeof(EnemyMissileTank) },
+        { EnemyManager.EnemyType.TELEPORT_TANK, typeof(EnemyTeleportTank) }, { EnemyManager.EnemyType.POISON_TANK, typeof(EnemyPoisonTank) },
+    };
+
+    static readonly string[] Sounds =
+    {
+        "checkpoint_reached", "enemy_helicopter", "enemy_helicopter_bomb", "enemy_jumping_jump", "enemy_missile_launch",
+        "enemy_mole_tank", "enemy_poison_tank", "enemy_teleport_in", "explosion_ground", "game_new", "game_summary",
+        "kill_streak_bonus", "land_on_ground", "land_on_ground_big", "new_highscore", "player_death", "powerup_balloons_pop",
+        "powerup_balloons_use", "powerup_bombardment_bomb", "powerup_dash_use", "powerup_double_jump", "powerup_forcefield_break",
+        "powerup_forcefield_hit", "powerup_mass_effect_charge", "powerup_mass_effect_shoot", "powerup_rapidfire_shell",
+        "powerup_smash_crush", "powerup_smash_crush_lvl2", "powerup_smash_use", "powerup_timeout", "shoot_std_shell", "show_hint",
+        "smd_tank_ceiling_collider", "smdt_intro_splash", "std_jump", "tank_engine", "ui_btn_press", "ui_btn_restart",
+        "ui_change_page", "ui_change_sub_page", "ui_pause", "unlock_powerup",
+    };
+
+    #region Resources
+
+    /// <summary>Registers under their Resources paths the prefabs and art that the game loads.</summary>
+    public static void RegisterResources()
+    {
+        foreach (var sound in Sounds) EngineHost.Register("Sounds/" + sound, new AudioClip { name = sound });
+        EngineHost.Register("Explosion", Prefab("Explosion", typeof(ParticleSystem), typeof(Explosion)));
+        EngineHost.Register("BackGround/chests", Prefab("chests"));
+        EngineHost.Register("BackGround/player_foto_frame", Prefab("player_foto_frame", typeof(SpriteRenderer)));
+
+        foreach (var pair in EnemyClasses)
+            EngineHost.Register("Enemy/" + EnemyPrefabName(pair.Key), EnemyPrefab(pair.Key.ToString(), pair.Value));
+        EngineHost.Register("Enemy/Rubble", Prefab("Rubble", typeof(Rigidbody2D), typeof(PolygonCollider2D)));
+
+        foreach (var row in SheetManager.Dictionaries["PowerUpsData"].Values)
+            Sprite("Textures/smdt_powerups/" + row[4]);
+        foreach (var row in SheetManager.Dictionaries["TankRidersData"].Values)
+            Sprite("Textures/TankRiderPreviews/" + row[4]);
+    }
+
+    static string EnemyPrefabName(EnemyManager.EnemyType type)
+    {
+        switch (type)
+        {
+            case EnemyManager.EnemyType.TANK: return "EnemyTankObj";
+            case EnemyManager.EnemyType.HELI: return "EnemyHeliObj";
+            case EnemyManager.EnemyType.BULDOGER: return "EnemyBuldogerObj";
+            case EnemyManager.EnemyType.BIG_TANK: return "EnemyBigTankObj";
+            case EnemyManager.EnemyType.JUMPING_TRUCK: return "EnemyJumpingTruckObj";
+            case EnemyManager.EnemyType.MOVING_HELI: return "EnemyMovingHeliObj";
+            case EnemyManager.EnemyType.SPIKES: return "EnemySpikesObj";
+            case EnemyManager.EnemyType.SHOOTING_TANK: return "EnemyShootingTankObj";
+            case EnemyManager.EnemyType.MINER_HELI: return "EnemyMinerHeliObj";
+            case EnemyManager.EnemyType.LONGNOSE: return "EnemyLongnoseTankObj";
+            case EnemyManager.EnemyType.MEGAHOG: return "EnemyMegahogObj";
+            case EnemyManager.EnemyType.HELI_BULDOGER: return "EnemyHeliBuldogerObj";
+            case EnemyManager.EnemyType.MINI_TANK: return "EnemyMiniTankObj";
+            case EnemyManager.EnemyType.MINI_SHOOTING_TANK: return "EnemyMiniShootingTankObj";
+            case EnemyManager.EnemyType.ADHD_TANK: return "EnemyADHDTankObj";
+            case EnemyManager.EnemyType.MOLE_TANK: return "EnemyMoleTankObj";
+            case EnemyManager.EnemyType.MINI_JUMPING_PACK: return "EnemyMiniJumpingTruckObj";
+            case EnemyManager.EnemyType.MISSILE_TANK: return "EnemyMissileTankObj";
+            case EnemyManager.EnemyType.TELEPORT_TANK: return "EnemyTeleportTankObj";
+            default: return "EnemyPoisonTankObj";
+        }
+    }
+
+    static GameObject EnemyPrefab(string name, Type enemyClass)
+    {
+        var enemy = Prefab(name, typeof(Rigidbody2D), typeof(PolygonCollider2D), typeof(CollisionInfo), enemyClass);
+        enemy.layer = LayerMask.NameToLayer("ENEMY");
+        Wire(enemy, new List<Component>());
+        return enemy;
+    }
+
+    static void Sprite(string path)
+    {
+        EngineHost.Register(path, new Sprite { name = path.Substring(path.LastIndexOf('/') + 1) });
+    }
+
+    /// <summary>A prefab asset: a plain object with the given components, outside the scene.</summary>
+    public static GameObject Prefab(string name, params Type[] components)
+    {
+        var go = EngineHost.Asset(new GameObject(name));
+        foreach (var t in components) go.AddComponent(t);
+        return go;
+    }
+
+    #endregion
+
+    #region Scene
+
+    /// <summary>Builds the scene's objects; pass it to EngineHost.LoadScene, which also calls it on each reload.</summary>
+    public static void Build()
+    {
+        var built = new List<GameObject>();
+        Func<string, Type[], GameObject> make = (name, types) =>
+        {
+            var go = new GameObject(name);
+            foreach (var t in types) go.AddComponent(t);
+            built.Add(go);
+            return go;
+        };
+
+        // Persistent managers first: their Awake loads what the others read.
+        make("GameDataManager", new[] { typeof(GameDataManager) });
+        var settings = make("GlobalSettings", new[] { typeof(GlobalSettings) });
+        make("PlayerData", new[] { typeof(PlayerData) });
+        make("LevelManager", new[] { typeof(LevelManager) });
+        make("GameManager", new[] { typeof(GameManager) });
+        var audio = make("AudioManager", new[] { typeof(AudioManager) });
+        var effects = make("EffectsManager", new[] { typeof(EffectsManager) });
+        var resources = make("ResourcesManager", new[] { typeof(ResourcesManager) });
+        var transitions = make("TransitionManager", new[] { typeof(TransitionManager) });
+        make("SocialManager", new[] { typeof(SocialManager) });
+        make("IAPManager", new[] { typeof(IAPManager) });
+        make("UnityAdsManager", new[] { typeof(UnityAdsManager) });
+        make("Achievements", new[] { typeof(Achievements) });
+
+        // The screens.
+        var canvas = make("Canvas", new[] { typeof(Canvas), typeof(ScreenManager) });
+        var screens = new List<UIScreen>();
+        BaseScreen baseScreen = null;
+        foreach (var type in Screens)
+        {
+            var go = new GameObject(type.Name);
+            go.transform.SetParent(canvas.transform, false);
+            var screen = (UIScreen)go.AddComponent(type);
+            if (type == typeof(IntroScreen)) go.AddComponent<Animator>();
+            if (baseScreen != null) screen.parentScreen = baseScreen;
+            if (type == typeof(BaseScreen)) baseScreen = (BaseScreen)screen;
+            screens.Add(screen);
+        }
+        baseScreen.AutoHideChildren = true;
+        canvas.GetComponent<ScreenManager>().screens = screens.ToArray();
+
+        // The camera, the player's tank and the run's managers.
+        var camera = make("Main Camera", new[] { typeof(Camera), typeof(CameraScript) });
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0, 0, -10);
+        make("Statistics", new[] { typeof(Statistics) });
+        make("PowerUpsManager", new[] { typeof(PowerUpsManager) });
+        make("ProjectileManager", new[] { typeof(ProjectileManager) });
+        make("WorldSpacePopupManager", new[] { typeof(WorldSpacePopupManager) });
+        make("StreakManager", new[] { typeof(StreakManager) });
+        make("InteractablesManager", new[] { typeof(InteractablesManager) });
+        built.Add(PlayerTankRig());
+        make("TankInputManager", new[] { typeof(TankInputManager) });
+        var ground = make("GroundGenerator", new[] { typeof(GroundGenerator) });
+        make("EnemyManager", new[] { typeof(EnemyManager) });
+
+        // Prefabs that scene fields point at, each a plain object with the game's component for it.
+        var em = effects.GetComponent<EffectsManager>();
+        foreach (var f in typeof(EffectsManager).GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(GameObject)))
+            f.SetValue(em, Prefab(f.Name, typeof(ParticleSystem)));
+        em.ForceFieldObject.AddComponent<Rigidbody2D>();
+
+        var am = audio.GetComponent<AudioManager>();
+        am.audioSourceBaseObject = Prefab("AudioSource", typeof(AudioSource)).GetComponent<AudioSource>();
+        am.AmbientClips = new List<AudioClip> { new AudioClip { name = "ambient" } };
+        am.EnemyExplosionClips = new List<AudioClip> { new AudioClip { name = "enemy_explosion" } };
+        am.GunbladeHitClips = new List<AudioClip> { new AudioClip { name = "gunblade_hit" } };
+
+        var rm = resources.GetComponent<ResourcesManager>();
+        rm.TrajectoryLine = Prefab("TrajectoryLine", typeof(LineRenderer)).GetComponent<LineRenderer>();
+        rm.WorldSpacePopupPrefab = PrefabOf<WorldSpacePopup>("WorldSpacePopup");
+        rm.PowerupPickup = Prefab("PowerupPickup", typeof(PolygonCollider2D), typeof(PowerUpPickup));
+        rm.Checkpoint = PrefabOf<Checkpoint>("Checkpoint");
+        rm.FinishLine = PrefabOf<Checkpoint>("FinishLine");
+        rm.IntelParticle = PrefabOf<IntelParticle>("IntelParticle");
+        rm.SmashAfterShock = PrefabOf<AfterShock>("SmashAfterShock");
+        rm.PowerupEndAnimation = PrefabOf<PowerUpEndAnimation>("PowerupEndAnimation");
+        foreach (var f in typeof(ResourcesManager).GetFields(BindingFlags.Instance | BindingFlags.Public)
+                     .Where(f => f.FieldType == typeof(GameObject) && f.GetValue(rm) == null && f.Name != "explosion"))
+            f.SetValue(rm, Prefab(f.Name, typeof(Rigidbody2D), typeof(PolygonCollider2D), BulletClass(f.Name)));
+
+        var tm = transitions.GetComponent<TransitionManager>();
+        tm.FadeInObject = Prefab("FadeIn");
+        tm.FadeOutObject = Prefab("FadeOut");
+        tm.CrossFadeObject = Prefab("CrossFade");
+
+        var gg = ground.GetComponent<GroundGenerator>();
+        gg.startingTile = GroundTilePrefab("StartingTile", false);
+        gg.startingTile.transform.SetParent(ground.transform, false);
+        gg.startingTile.tag = "StartingPlatform";
+        gg.MenuTilePrefab = GroundTilePrefab("MenuTile", true);
+        gg.cameraTransform = camera.transform;
+
+        var hud = screens.OfType<HUDScreen>().First();
+        hud.powerupTimers = Enumerable.Range(0, 3).Select(i => Child<Image>(hud.gameObject, "powerupTimer" + i)).ToArray();
+        hud.PowerUpIconPrefab = Prefab("PowerUpIcon", typeof(Image), typeof(Animator)).GetComponent<Image>();
+        var popups = screens.OfType<PopupManager>().First();
+        popups.popupPrefab = PrefabOf<GenericPopup>("GenericPopup");
+        popups.genericContentPrefab = PrefabOf<GenericContentScreen>("GenericContent");
+
+        var scene = built.SelectMany(g => g.GetComponentsInChildren<Component>(true)).ToList();
+        foreach (var go in built) Wire(go, scene);
+    }
+
+    static Type BulletClass(string field)
+    {
+        switch (field)
+        {
+            case "enemyBullet": return typeof(EnemyTankBullet);
+            case "massEffectProjectile": return typeof(MELaser);
+            case "playerBomb": return typeof(DropBomb);
+            case "mine": return typeof(EnemyBomb);
+            case "enemyMissile": return typeof(EnemyMissile);
+            default: return field.EndsWith("Prefab") ? typeof(ParticleSystem) : typeof(PlayerTankBullet);
+        }
+    }
+
+    static T PrefabOf<T>(string name) where T : Component
+    {
+        var go = Prefab(name, typeof(T));
+        Wire(go, new List<Component>());
+        return go.GetComponent<T>();
+    }
+
+    static GameObject GroundTilePrefab(string name, bool asset)
+    {
+        var go = asset ? Prefab(name) : new GameObject(name);
+        var tile = go.AddComponent<GroundTile>();
+        var collider = new GameObject("Collider");
+        collider.transform.SetParent(go.transform, false);
+        collider.layer = LayerMask.NameToLayer("GROUND");
+        collider.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(0, 0), new Vector2(20, 0), new Vector2(20, -5), new Vector2(0, -5) };
+        Wire(go, new List<Component>());
+        return go;
+    }
+
+    static GameObject PlayerTankRig()
+    {
+        var tank = new GameObject("PlayerTank") { tag = "Player", layer = LayerMask.NameToLayer("PLAYER") };
+        tank.AddComponent<Rigidbody2D>();
+        tank.AddComponent<PolygonCollider2D>();
+        foreach (var side in new[] { "WheelBack", "WheelFront" })
+        {
+            var joint = Child<HingeJoint2D>(tank, side + "Joint");
+            joint.tag = "Wheel";
+            var wheel = new GameObject(side);
+            wheel.transform.SetParent(joint.transform, false);
+            wheel.AddComponent<PolygonCollider2D>();
+            wheel.AddComponent<Rigidbody2D>();
+            wheel.AddComponent<PlayerWheel>();
+        }
+        var chassis = Child<CollisionInfo>(tank, "Chassis");
+        chassis.gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
+        chassis.gameObject.AddComponent<Chassis>();
+
+        var barrel = Child<Barrel>(tank, "Barrel");
+        var balloons = Child<Balloons>(tank, "Balloons");
+        balloons.gameObject.SetActive(false);
+        balloons.playerTransform = tank.transform;
+        balloons.balloonPrefab = Prefab("Balloon", typeof(Rigidbody2D));
+        tank.AddComponent<PlayerTank>();
+        return tank;
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>Fills the null serialized fields of the game's components under <paramref name="root"/>.</summary>
+    public static void Wire(GameObject root, List<Component> scene, int depth = 0)
+    {
+        foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true).ToList())
+            for (var type = component.GetType(); type != null && type.Assembly == GameCode; type = type.BaseType)
+                foreach (var field in type.GetFields(InstanceFields))
+                {
+                    if (field.IsNotSerialized || field.IsInitOnly || (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)) continue;
+                    if (field.GetValue(component) != null) continue;
+                    var value = Blank(component, field, scene, depth);
+                    if (value != null) field.SetValue(component, value);
+                }
+    }
+
+    static object Blank(Component owner, FieldInfo field, List<Component> scene, int depth)
+    {
+        var t = field.FieldType;
+        bool hidden = field.GetCustomAttribute<HideInInspector>() != null;
+        if (t == typeof(string)) return "";
+        if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+        if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+        if (!typeof(UnityEngine.Object).IsAssignableFrom(t))
+            return t.IsClass && t.GetCustomAttribute<SerializableAttribute>() != null && t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : null;
+        if (hidden || t.IsAbstract) return null;
+        if (t == typeof(GameObject)) return NewChild(owner, field.Name).gameObject;
+        if (t == typeof(Transform)) return NewChild(owner, field.Name);
+        if (!typeof(Component).IsAssignableFrom(t)) return Activator.CreateInstance(t, true);
+        if (t.Assembly != Engine)
+        {
+            var matches = scene.Where(c => t.IsInstanceOfType(c)).ToList();
+            if (matches.Count == 1) return matches[0];
+            if (matches.Count > 1 || depth > 2) return null;
+        }
+        var child = NewChild(owner, field.Name).gameObject;
+        var added = child.AddComponent(t);
+        if (t.Assembly != Engine) Wire(child, scene, depth + 1);
+        return added;
+    }
+
+    static Transform NewChild(Component owner, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(owner.transform, false);
+        return go.transform;
+    }
+
+    #endregion
+}
+
+/// <summary>
+/// Runs the game: the intro plays, then each line of standard input is one action of the player's
+/// device (see README), and the game ends on Application.Quit or at the end of input.
+/// </summary>
+public static class Program
+{
+    const float FrameTime = 1f / 60f;
+
+    public static void Main(string[] args)
+    {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        GameScene.RegisterResources();
+        EngineHost.LoadScene(GameScene.Build);
+
+        // The intro's animation raises its crossfade and end events after its length.
+        var intro = UnityEngine.Object.FindObjectOfType<IntroScreen>();
+        float introLength = intro != null ? intro.Duration : 0f;
+        Run(introLength - 1f);
+        if (intro) intro.uiIntroRunCrossFade();
+        Run(1f);
+        if (intro) intro.uiIntroEnd();
+        Run(1f);
+        Report();
+
+        string line;
+        while (!EngineHost.QuitRequested && (line = System.Console.In.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            System.Console.Out.WriteLine("> " + line);
+            try { Act(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
+            catch (Exception e) { System.Console.Out.WriteLine("? " + e.Message); }
+            Report();
+        }
+        System.Console.Out.WriteLine("Game ended.");
+    }
+
+    static void Act(string[] words)
+    {
+        switch (words[0])
+        {
+            case "key":
+                var key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+                EngineHost.Key(key, true);
+                Run(FrameTime);
+                EngineHost.Key(key, false);
+                Run(0.25f);
+                break;
+            case "hold":
+                var held = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+                EngineHost.Key(held, true);
+                Run(Seconds(words, 2, 0.5f));
+                EngineHost.Key(held, false);
+                Run(FrameTime);
+                break;
+            case "tap":
+                var at = new Vector3(Seconds(words, 1, Screen.width / 2f), Seconds(words, 2, Screen.height / 2f), 0);
+                EngineHost.Touches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Began });
+                Run(FrameTime);
+                EngineHost.Touches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Ended });
+                Run(0.25f);
+                break;
+            case "click":
+                Click(words[1]);
+                Run(0.5f);
+                break;
+            case "wait":
+                Run(Seconds(words, 1, 1f));
+                break;
+            default:
+                System.Console.Out.WriteLine("? unknown action: " + words[0]);
+                break;
+        }
+    }
+
+    static float Seconds(string[] words, int index, float fallback)
+    {
+        return words.Length > index ? float.Parse(words[index], CultureInfo.InvariantCulture) : fallback;
+    }
+
+    /// <summary>A click on a screen's button calls the method the scene's button is bound to, e.g. MenuScreen.OnButton_Play.</summary>
+    static void Click(string target)
+    {
+        int dot = target.LastIndexOf('.');
+        var type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot), true);
+        var component = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault()
+            ?? ScreenManager.Instance.screens.FirstOrDefault(type.IsInstanceOfType);
+        var method = type.GetMethod(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        var args = method.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray();
+        method.Invoke(component, args);
+    }
+
+    static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds && !EngineHost.QuitRequested; t += FrameTime) EngineHost.Frame(FrameTime);
+    }
+
+    static string lastReport;
+
+    static void Report()
+    {
+        var gm = GameManager.Instance;
+        var screen = ScreenManager.Instance ? ScreenManager.Instance.CurrentScreen : null;
+        string report = "[state " + (gm ? gm.state.ToString() : "-") + ", screen " + (screen ? screen.GetType().Name : "-")
+            + (gm && gm.state == GameManager.GameState.GAME ? ", distance " + PlayerData.currentDistance + ", HP " + gm.Player.HP : "") + "]";
+        if (report != lastReport) System.Console.Out.WriteLine(report);
+        lastReport = report;
+    }
+}

@@ -1,0 +1,5 @@
+public enum MusicMode
+{
+    Game,
+    Menu
+}

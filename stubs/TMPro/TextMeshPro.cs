@@ -1,0 +1,7 @@
+// Plain stand-in for TextMesh Pro (TMPro), written from this game's callers: the world-space text.
+namespace TMPro
+{
+	public class TextMeshPro : TMP_Text
+	{
+	}
+}

@@ -1,0 +1,10 @@
+// Plain stand-in for the Unity Ads SDK (UnityEngine.Advertisements), written from this game's callers.
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult
+	{
+		Failed,
+		Skipped,
+		Finished
+	}
+}

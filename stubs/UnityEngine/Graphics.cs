@@ -1,0 +1,14 @@
+// Plain stand-in for the engine's graphics calls: nothing is drawn, so a blit does nothing.
+namespace UnityEngine
+{
+	public static class Graphics
+	{
+		public static void Blit(Texture source, RenderTexture dest)
+		{
+		}
+
+		public static void Blit(Texture source, RenderTexture dest, Material mat)
+		{
+		}
+	}
+}
