@@ -150,7 +150,7 @@ public static class GameScene
         make("GameDataManager", new[] { typeof(GameDataManager) });
         var settings = make("GlobalSettings", new[] { typeof(GlobalSettings) });
         make("PlayerData", new[] { typeof(PlayerData) });
-        make("LevelManager", new[] { typeof(LevelManager) });
+        var levelManager = make("LevelManager", new[] { typeof(LevelManager) });
         make("GameManager", new[] { typeof(GameManager) });
         var audio = make("AudioManager", new[] { typeof(AudioManager) });
         var effects = make("EffectsManager", new[] { typeof(EffectsManager) });
@@ -179,7 +179,7 @@ public static class GameScene
         canvas.GetComponent<ScreenManager>().screens = screens.ToArray();
 
         // The camera, the player's tank and the run's managers.
-        var camera = make("Main Camera", new[] { typeof(Camera), typeof(CameraScript) });
+        var camera = make("Main Camera", new[] { typeof(Camera), typeof(UnityEngine.PostProcessing.PostProcessingBehaviour), typeof(CameraScript) });
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0, 0, -10);
         make("Statistics", new[] { typeof(Statistics) });
@@ -198,6 +198,7 @@ public static class GameScene
         foreach (var f in typeof(EffectsManager).GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(GameObject)))
             f.SetValue(em, Prefab(f.Name, typeof(ParticleSystem)));
         em.ForceFieldObject.AddComponent<Rigidbody2D>();
+        em.LaserLineRenderer.AddComponent<LaserPart>();
 
         var am = audio.GetComponent<AudioManager>();
         am.audioSourceBaseObject = Prefab("AudioSource", typeof(AudioSource)).GetComponent<AudioSource>();
@@ -216,7 +217,16 @@ public static class GameScene
         rm.PowerupEndAnimation = PrefabOf<PowerUpEndAnimation>("PowerupEndAnimation");
         foreach (var f in typeof(ResourcesManager).GetFields(BindingFlags.Instance | BindingFlags.Public)
                      .Where(f => f.FieldType == typeof(GameObject) && f.GetValue(rm) == null && f.Name != "explosion"))
-            f.SetValue(rm, Prefab(f.Name, typeof(Rigidbody2D), typeof(PolygonCollider2D), BulletClass(f.Name)));
+            f.SetValue(rm, Prefab(f.Name == "massEffectProjectile" ? "MSLaser" : f.Name, typeof(Rigidbody2D), typeof(PolygonCollider2D), BulletClass(f.Name)));
+
+        rm.LevelTiles = new List<GameObject> { GroundTilePrefab("GroundTile", true) };
+        var levelArt = Enumerable.Range(0, 3).Select(i => new LevelResources
+        {
+            GroundTileMaterial = new Material { name = "ground_" + i },
+            GroundTopMaterial = new Material { name = "ground_top_" + i },
+            ForegroundElements = new List<GroundDecorationElement> { PrefabOf<GroundDecorationElement>("Decoration_" + i) },
+        }).ToList();
+        typeof(LevelManager).GetField("levelResources", InstanceFields).SetValue(levelManager.GetComponent<LevelManager>(), levelArt);
 
         var tm = transitions.GetComponent<TransitionManager>();
         tm.FadeInObject = Prefab("FadeIn");
@@ -227,6 +237,7 @@ public static class GameScene
         gg.startingTile = GroundTilePrefab("StartingTile", false);
         gg.startingTile.transform.SetParent(ground.transform, false);
         gg.startingTile.tag = "StartingPlatform";
+        gg.startingTile.GetComponentInChildren<PolygonCollider2D>().tag = "StartingPlatform";
         gg.MenuTilePrefab = GroundTilePrefab("MenuTile", true);
         gg.cameraTransform = camera.transform;
 
@@ -237,8 +248,33 @@ public static class GameScene
         popups.popupPrefab = PrefabOf<GenericPopup>("GenericPopup");
         popups.genericContentPrefab = PrefabOf<GenericContentScreen>("GenericContent");
 
+        var options = screens.OfType<OptionsScreen>().First();
+        options.contentElements = new List<GameObject> { Child<VideoOptionsContent>(options.gameObject, "VideoOptions").gameObject };
+
         var scene = built.SelectMany(g => g.GetComponentsInChildren<Component>(true)).ToList();
         foreach (var go in built) Wire(go, scene);
+
+        foreach (var slider in new[] { options.bgmSlider, options.sfxSlider, options.ambientSlider }) slider.maxValue = 100;
+        foreach (var replacer in canvas.GetComponentsInChildren<NGTextReplacer>(true))
+            replacer.entries = new List<string>(ReplacerEntries(replacer.name));
+    }
+
+    /// <summary>The texts the scene's NGTextReplacers switch between, by the field that holds each.</summary>
+    static string[] ReplacerEntries(string field)
+    {
+        switch (field)
+        {
+            case "HeaderReplacer": return new[] { "Processing", "Error" };
+            case "FooterReplacer": return new[] { "Please wait...", "Something went wrong. Try again later." };
+            case "infoTextReplacer": return new[] { "New power-up unlocked!", "New level unlocked!", "Collect intel to unlock power-ups.", "Watch an ad to boost your tank." };
+            case "TutorialsOnOffReplacer": return new[] { "On", "Off" };
+            case "PriceTextReplacer": return new[] { "Buy for {0}", "Store unavailable" };
+            case "ActivationTimerTextReplacer": return new[] { "Boost for {0} minutes" };
+            case "ActivatedTimeTextReplacer": return new[] { "Boosted for {0} minutes" };
+            case "ReviveInfoText": return new[] { "{0} m to the next checkpoint" };
+            case "nextPowerupStatusText": return new[] { "{0} intel to go" };
+            default: return new[] { "Low", "High" };
+        }
     }
 
     static Type BulletClass(string field)
@@ -276,7 +312,7 @@ public static class GameScene
     static GameObject PlayerTankRig()
     {
         var tank = new GameObject("PlayerTank") { tag = "Player", layer = LayerMask.NameToLayer("PLAYER") };
-        tank.AddComponent<Rigidbody2D>();
+        tank.AddComponent<Rigidbody2D>().mass = 100f;
         tank.AddComponent<PolygonCollider2D>();
         foreach (var side in new[] { "WheelBack", "WheelFront" })
         {
@@ -294,7 +330,7 @@ public static class GameScene
 
         var barrel = Child<Barrel>(tank, "Barrel");
         var balloons = Child<Balloons>(tank, "Balloons");
-        balloons.gameObject.SetActive(false);
+        balloons.enabled = false;
         balloons.playerTransform = tank.transform;
         balloons.balloonPrefab = Prefab("Balloon", typeof(Rigidbody2D));
         tank.AddComponent<PlayerTank>();
@@ -368,17 +404,8 @@ public static class Program
     public static void Main(string[] args)
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        GameScene.RegisterResources();
-        EngineHost.LoadScene(GameScene.Build);
-
-        // The intro's animation raises its crossfade and end events after its length.
-        var intro = UnityEngine.Object.FindObjectOfType<IntroScreen>();
-        float introLength = intro != null ? intro.Duration : 0f;
-        Run(introLength - 1f);
-        if (intro) intro.uiIntroRunCrossFade();
-        Run(1f);
-        if (intro) intro.uiIntroEnd();
-        Run(1f);
+        Start();
+        PlayIntro();
         Report();
 
         string line;
@@ -392,6 +419,24 @@ public static class Program
             Report();
         }
         System.Console.Out.WriteLine("Game ended.");
+    }
+
+    /// <summary>Loads the game's one scene with the prefabs and art it loads.</summary>
+    public static void Start()
+    {
+        GameScene.RegisterResources();
+        EngineHost.LoadScene(GameScene.Build);
+    }
+
+    /// <summary>The intro's animation raises its crossfade and end events after its length.</summary>
+    public static void PlayIntro()
+    {
+        var intro = ScreenManager.GetScreen<IntroScreen>();
+        Run(intro.Duration - 1f);
+        if (intro) intro.uiIntroRunCrossFade();
+        Run(1f);
+        if (intro) intro.uiIntroEnd();
+        Run(1f);
     }
 
     static void Act(string[] words)
@@ -413,10 +458,17 @@ public static class Program
                 Run(FrameTime);
                 break;
             case "tap":
-                var at = new Vector3(Seconds(words, 1, Screen.width / 2f), Seconds(words, 2, Screen.height / 2f), 0);
-                EngineHost.Touches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Began });
+                var at = new Vector2(Seconds(words, 1, Screen.width * 0.75f), Seconds(words, 2, Screen.height / 2f));
+                Touch(at, at);
+                break;
+            case "swipe":
+                Touch(new Vector2(Seconds(words, 1, 0), Seconds(words, 2, 0)), new Vector2(Seconds(words, 3, 0), Seconds(words, 4, 0)));
+                break;
+            case "mouse":
+                var point = new Vector3(Seconds(words, 1, Screen.width * 0.75f), Seconds(words, 2, Screen.height / 2f), 0);
+                EngineHost.Mouse(0, true, point);
                 Run(FrameTime);
-                EngineHost.Touches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Ended });
+                EngineHost.Mouse(0, false, point);
                 Run(0.25f);
                 break;
             case "click":
@@ -430,6 +482,20 @@ public static class Program
                 System.Console.Out.WriteLine("? unknown action: " + words[0]);
                 break;
         }
+    }
+
+    /// <summary>One finger goes down at <paramref name="from"/>, moves to <paramref name="to"/> and lifts.</summary>
+    static void Touch(Vector2 from, Vector2 to)
+    {
+        EngineHost.Touches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
+        Run(FrameTime);
+        if (to != from)
+        {
+            EngineHost.Touches(new Touch { fingerId = 0, position = to, deltaPosition = to - from, phase = TouchPhase.Moved });
+            Run(FrameTime);
+        }
+        EngineHost.Touches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
+        Run(0.25f);
     }
 
     static float Seconds(string[] words, int index, float fallback)
@@ -449,9 +515,35 @@ public static class Program
         method.Invoke(component, args);
     }
 
-    static void Run(float seconds)
+    /// <summary>Runs frames of 1/60 s for the given game time, with the physics engine's part.</summary>
+    public static void Run(float seconds)
     {
-        for (float t = 0; t < seconds && !EngineHost.QuitRequested; t += FrameTime) EngineHost.Frame(FrameTime);
+        for (float t = 0; t < seconds && !EngineHost.QuitRequested; t += FrameTime)
+        {
+            EngineHost.Frame(FrameTime);
+            Physics();
+        }
+    }
+
+    static float airborneSince = -1f;
+
+    /// <summary>
+    /// The physics engine's part that the game can't do without: the ground carries the tank
+    /// forward at its body's speed, and half a second after the tank leaves the ground it touches
+    /// the ground again and the engine reports that contact.
+    /// </summary>
+    static void Physics()
+    {
+        var player = GameManager.Instance ? GameManager.Instance.Player : null;
+        if (!player) return;
+        player.transform.position += new Vector3(player.GetComponent<Rigidbody2D>().velocity.x * Time.deltaTime, 0f, 0f);
+        if (!player.isInTheAir) { airborneSince = -1f; return; }
+        if (airborneSince < 0f) { airborneSince = Time.time; return; }
+        if (Time.time - airborneSince < 0.5f) return;
+        var ground = UnityEngine.Object.FindObjectsOfType<PolygonCollider2D>()
+            .FirstOrDefault(c => c.gameObject.layer == LayerMask.NameToLayer("GROUND") && !c.CompareTag("StartingPlatform"));
+        if (ground) EngineHost.Send(player.gameObject, "OnCollisionEnter2D", new Collision2D { collider = ground });
+        airborneSince = -1f;
     }
 
     static string lastReport;
@@ -460,8 +552,12 @@ public static class Program
     {
         var gm = GameManager.Instance;
         var screen = ScreenManager.Instance ? ScreenManager.Instance.CurrentScreen : null;
-        string report = "[state " + (gm ? gm.state.ToString() : "-") + ", screen " + (screen ? screen.GetType().Name : "-")
-            + (gm && gm.state == GameManager.GameState.GAME ? ", distance " + PlayerData.currentDistance + ", HP " + gm.Player.HP : "") + "]";
+        string report = "[state " + (gm ? gm.state.ToString() : "-") + ", screen " + (screen ? screen.GetType().Name : "-");
+        if (gm && gm.Player && gm.state == GameManager.GameState.GAME)
+            report += ", distance " + PlayerData.currentDistance + ", HP " + gm.Player.HP + (gm.Player.isInTheAir ? ", in the air" : "")
+                + ", shells " + UnityEngine.Object.FindObjectsOfType<PlayerTankBullet>().Length
+                + ", enemies " + UnityEngine.Object.FindObjectsOfType<Enemy>().Length;
+        report += "]";
         if (report != lastReport) System.Console.Out.WriteLine(report);
         lastReport = report;
     }

@@ -100,3 +100,15 @@ public class CoreTests : GameTest
         Assert.NotNull(GameObject.Find("FadeIn(Clone)"));
     }
 }
+
+public class StartTests : SceneTest
+{
+    [Fact]
+    public void TheIntroEndsOnTheMainMenu()
+    {
+        Assert.Equal(GameManager.GameState.MENU, Game.state);
+        Assert.IsType<MenuScreen>(ScreenManager.Instance.CurrentScreen);
+        Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("TimesLaunched"));
+        Assert.Empty(EngineHost.Errors);
+    }
+}

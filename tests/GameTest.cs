@@ -30,3 +30,28 @@ public abstract class GameTest : IDisposable
         for (float t = 0; t < seconds; t += 1f / 60f) EngineHost.Frame(1f / 60f);
     }
 }
+
+/// <summary>
+/// Starts from the game's one scene as the host builds it, after the intro, on the main menu.
+/// </summary>
+public abstract class SceneTest : GameTest
+{
+    protected SceneTest()
+    {
+        Program.Start();
+        Program.PlayIntro();
+    }
+
+    protected static GameManager Game { get { return GameManager.Instance; } }
+
+    protected static T Screen<T>() where T : UIScreen { return ScreenManager.GetScreen<T>(); }
+
+    /// <summary>From the menu through the tutorial's play button into a story run.</summary>
+    protected static void StartStoryRun()
+    {
+        Screen<MenuScreen>().OnButton_Play();
+        Program.Run(0.5f);
+        Screen<TutorialScreen>().OnButton_Play();
+        Program.Run(0.5f);
+    }
+}

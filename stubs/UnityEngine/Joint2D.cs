@@ -1,6 +1,7 @@
 // Plain stand-in for the engine's 2D joints: they hold their settings and connect nothing.
 namespace UnityEngine
 {
+	[RequireComponent(typeof(Rigidbody2D))]
 	public class Joint2D : Behaviour
 	{
 		public Rigidbody2D connectedBody;

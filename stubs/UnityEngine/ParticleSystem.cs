@@ -2,6 +2,7 @@
 // The modules are handles, as in the engine: setting a value on a copy changes the system.
 namespace UnityEngine
 {
+	[RequireComponent(typeof(ParticleSystemRenderer))]
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }

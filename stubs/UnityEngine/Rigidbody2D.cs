@@ -40,9 +40,11 @@ namespace UnityEngine
 		}
 
 		// A force acts for one fixed step; an impulse changes velocity at once.
+		public float mass = 1f;
+
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
 		{
-			velocity += mode == ForceMode2D.Force ? force * Time.fixedDeltaTime : force;
+			velocity += (mode == ForceMode2D.Force ? force * Time.fixedDeltaTime : force) / mass;
 		}
 
 		public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force)
