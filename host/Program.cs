@@ -70,7 +70,7 @@ public static class GameScene
         foreach (var sound in Sounds) EngineHost.Register("Sounds/" + sound, new AudioClip { name = sound });
         EngineHost.Register("Explosion", Prefab("Explosion", typeof(ParticleSystem), typeof(Explosion)));
         EngineHost.Register("BackGround/chests", Prefab("chests"));
-        EngineHost.Register("BackGround/player_foto_frame", Prefab("player_foto_frame", typeof(SpriteRenderer)));
+        EngineHost.Register("BackGround/player_foto_frame", Prefab("player_foto_frame", typeof(SpriteRenderer), typeof(ScorePole)));
 
         foreach (var pair in EnemyClasses)
             EngineHost.Register("Enemy/" + EnemyPrefabName(pair.Key), EnemyPrefab(pair.Key.ToString(), pair.Value));
@@ -78,6 +78,8 @@ public static class GameScene
 
         foreach (var row in SheetManager.Dictionaries["PowerUpsData"].Values)
             Sprite("Textures/smdt_powerups/" + row[4]);
+        foreach (var medal in Enum.GetNames(typeof(Achievements.AchievementType)))
+            Sprite("Textures/medals/medal_" + medal);
         foreach (var row in SheetManager.Dictionaries["TankRidersData"].Values)
             Sprite("Textures/TankRiderPreviews/" + row[4]);
     }
@@ -176,6 +178,8 @@ public static class GameScene
             screens.Add(screen);
         }
         baseScreen.AutoHideChildren = true;
+        screens.OfType<OverlaySubScreen>().First().ignoreAutoHideChildren = true;
+        baseScreen.summaryButton = Child<Button>(baseScreen.gameObject, "summaryButton").gameObject;
         canvas.GetComponent<ScreenManager>().screens = screens.ToArray();
 
         // The camera, the player's tank and the run's managers.
@@ -191,7 +195,7 @@ public static class GameScene
         built.Add(PlayerTankRig());
         make("TankInputManager", new[] { typeof(TankInputManager) });
         var ground = make("GroundGenerator", new[] { typeof(GroundGenerator) });
-        make("EnemyManager", new[] { typeof(EnemyManager) });
+        var enemyManager = make("EnemyManager", new[] { typeof(EnemyManager) }).GetComponent<EnemyManager>();
 
         // Prefabs that scene fields point at, each a plain object with the game's component for it.
         var em = effects.GetComponent<EffectsManager>();
@@ -212,6 +216,7 @@ public static class GameScene
         rm.PowerupPickup = Prefab("PowerupPickup", typeof(PolygonCollider2D), typeof(PowerUpPickup));
         rm.Checkpoint = PrefabOf<Checkpoint>("Checkpoint");
         rm.FinishLine = PrefabOf<Checkpoint>("FinishLine");
+        rm.FinishLine.IsFinishLine = true;
         rm.IntelParticle = PrefabOf<IntelParticle>("IntelParticle");
         rm.SmashAfterShock = PrefabOf<AfterShock>("SmashAfterShock");
         rm.PowerupEndAnimation = PrefabOf<PowerUpEndAnimation>("PowerupEndAnimation");
@@ -226,7 +231,7 @@ public static class GameScene
             GroundTopMaterial = new Material { name = "ground_top_" + i },
             ForegroundElements = new List<GroundDecorationElement> { PrefabOf<GroundDecorationElement>("Decoration_" + i) },
         }).ToList();
-        typeof(LevelManager).GetField("levelResources", InstanceFields).SetValue(levelManager.GetComponent<LevelManager>(), levelArt);
+        SetField(levelManager.GetComponent<LevelManager>(), "levelResources", levelArt);
 
         var tm = transitions.GetComponent<TransitionManager>();
         tm.FadeInObject = Prefab("FadeIn");
@@ -244,17 +249,40 @@ public static class GameScene
         var hud = screens.OfType<HUDScreen>().First();
         hud.powerupTimers = Enumerable.Range(0, 3).Select(i => Child<Image>(hud.gameObject, "powerupTimer" + i)).ToArray();
         hud.PowerUpIconPrefab = Prefab("PowerUpIcon", typeof(Image), typeof(Animator)).GetComponent<Image>();
+        var streakPrefab = Prefab("Streak");
+        Child<StreakElement>(streakPrefab, "Label").gameObject.AddComponent<Text>().gameObject.AddComponent<Animator>();
+        screens.OfType<StreakScreen>().First().streak = streakPrefab;
+        screens.OfType<SpeechBubblesScreen>().First().speechBubblePrefab = Child<Text>(Prefab("SpeechBubble"), "Text").transform.parent.gameObject;
         var popups = screens.OfType<PopupManager>().First();
         popups.popupPrefab = PrefabOf<GenericPopup>("GenericPopup");
+        var button = Prefab("Button", typeof(Button));
+        Child<Text>(button, "Label");
+        popups.popupPrefab.buttonPrefab = button.GetComponent<Button>();
+        var achievements = screens.OfType<AchievementsScreen>().First();
+        Child<GridLayoutGroup>(achievements.gameObject, "Grid");
+        achievements.medalPrefab = PrefabOf<AchievementIcon>("Medal").gameObject;
         popups.genericContentPrefab = PrefabOf<GenericContentScreen>("GenericContent");
 
+        screens.OfType<PowerupsScreen>().First().infoPages = Pages(screens.OfType<PowerupsScreen>().First());
+        var tankpedia = screens.OfType<TankpediaScreen>().First();
+        tankpedia.InfoPages = Pages(tankpedia);
+        Child<GridLayoutGroup>(tankpedia.gameObject, "Grid");
+        tankpedia.TankpediaIconPrefab = PrefabOf<TankpediaIcon>("TankpediaIcon");
+        var scores = screens.OfType<ScoresScreen>().First();
+        SetField(scores, "TopTabs", Enumerable.Range(0, 2).Select(i => NewChild(scores, "TopTab" + i)).ToList());
+        SetField(scores, "BottomTabs", Enumerable.Range(0, 3).Select(i => NewChild(scores, "BottomTab" + i)).ToList());
+        SetField(scores, "lbElementPrefab", PrefabOf<LeaderboardsElement>("LeaderboardsElement"));
         var options = screens.OfType<OptionsScreen>().First();
         options.contentElements = new List<GameObject> { Child<VideoOptionsContent>(options.gameObject, "VideoOptions").gameObject };
 
         var scene = built.SelectMany(g => g.GetComponentsInChildren<Component>(true)).ToList();
         foreach (var go in built) Wire(go, scene);
+        enemyManager.enemyParent = null; // pooled enemies stay at the root: the game finds them by transform.root
 
         foreach (var slider in new[] { options.bgmSlider, options.sfxSlider, options.ambientSlider }) slider.maxValue = 100;
+        options.bgmSlider.onValueChanged.AddListener(v => options.OnSlider_MusicVolume(options.bgmSlider));
+        options.sfxSlider.onValueChanged.AddListener(v => options.OnSlider_EffectsVolume(options.sfxSlider));
+        options.ambientSlider.onValueChanged.AddListener(v => options.OnSlider_AmbientVolume(options.ambientSlider));
         foreach (var replacer in canvas.GetComponentsInChildren<NGTextReplacer>(true))
             replacer.entries = new List<string>(ReplacerEntries(replacer.name));
     }
@@ -275,6 +303,16 @@ public static class GameScene
             case "nextPowerupStatusText": return new[] { "{0} intel to go" };
             default: return new[] { "Low", "High" };
         }
+    }
+
+    static InfoPage[] Pages(UIScreen screen)
+    {
+        return new[] { Child<InfoPage>(screen.gameObject, "InfoPage0"), Child<InfoPage>(screen.gameObject, "InfoPage1") };
+    }
+
+    static void SetField(object target, string field, object value)
+    {
+        target.GetType().GetField(field, InstanceFields).SetValue(target, value);
     }
 
     static Type BulletClass(string field)
@@ -324,9 +362,8 @@ public static class GameScene
             wheel.AddComponent<Rigidbody2D>();
             wheel.AddComponent<PlayerWheel>();
         }
-        var chassis = Child<CollisionInfo>(tank, "Chassis");
-        chassis.gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
-        chassis.gameObject.AddComponent<Chassis>();
+        Child<CollisionInfo>(tank, "Body").gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
+        Child<Chassis>(tank, "Chassis").gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
 
         var barrel = Child<Barrel>(tank, "Barrel");
         var balloons = Child<Balloons>(tank, "Balloons");
@@ -415,7 +452,7 @@ public static class Program
             if (line.Length == 0 || line.StartsWith("#")) continue;
             System.Console.Out.WriteLine("> " + line);
             try { Act(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
-            catch (Exception e) { System.Console.Out.WriteLine("? " + e.Message); }
+            catch (Exception e) { System.Console.Out.WriteLine("? " + (e.InnerException ?? e)); }
             Report();
         }
         System.Console.Out.WriteLine("Game ended.");
@@ -475,6 +512,18 @@ public static class Program
                 Click(words[1]);
                 Run(0.5f);
                 break;
+            case "press":
+                var label = string.Join(" ", words.Skip(1));
+                UnityEngine.Object.FindObjectsOfType<Button>().Last(b => b.GetComponentInChildren<Text>() && b.GetComponentInChildren<Text>().text == label).onClick.Invoke();
+                Run(0.5f);
+                break;
+            case "slide":
+                UnityEngine.Object.FindObjectsOfType<Slider>().First(b => b.name == words[1]).value = Seconds(words, 2, 0f);
+                Run(FrameTime);
+                break;
+            case "show":
+                Show(words[1]);
+                break;
             case "wait":
                 Run(Seconds(words, 1, 1f));
                 break;
@@ -482,6 +531,20 @@ public static class Program
                 System.Console.Out.WriteLine("? unknown action: " + words[0]);
                 break;
         }
+    }
+
+    /// <summary>Prints a value the game holds, e.g. GameManager.settings, as the engine's inspector shows it.</summary>
+    static void Show(string target)
+    {
+        int dot = target.LastIndexOf('.');
+        var type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot), true);
+        var owner = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
+        var member = type.GetMember(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).First();
+        var value = member is FieldInfo f ? f.GetValue(owner) : ((PropertyInfo)member).GetValue(owner);
+        var parts = value == null || !value.GetType().IsValueType || value.GetType().IsPrimitive ? new string[0]
+            : value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))
+                .Concat(value.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))).ToArray();
+        System.Console.Out.WriteLine(target + ": " + (parts.Length == 0 ? value + "" : string.Join(", ", parts)));
     }
 
     /// <summary>One finger goes down at <paramref name="from"/>, moves to <paramref name="to"/> and lifts.</summary>
@@ -530,19 +593,21 @@ public static class Program
     /// <summary>
     /// The physics engine's part that the game can't do without: the ground carries the tank
     /// forward at its body's speed, and half a second after the tank leaves the ground it touches
-    /// the ground again and the engine reports that contact.
+    /// the ground again and the engine reports that contact; while it is down, its ground ray
+    /// (PlayerTank.distanceFromGround) finds the ground right under it.
     /// </summary>
     static void Physics()
     {
         var player = GameManager.Instance ? GameManager.Instance.Player : null;
         if (!player) return;
         player.transform.position += new Vector3(player.GetComponent<Rigidbody2D>().velocity.x * Time.deltaTime, 0f, 0f);
-        if (!player.isInTheAir) { airborneSince = -1f; return; }
+        if (!player.isInTheAir) { airborneSince = -1f; player.distanceFromGround = 0f; return; }
         if (airborneSince < 0f) { airborneSince = Time.time; return; }
         if (Time.time - airborneSince < 0.5f) return;
         var ground = UnityEngine.Object.FindObjectsOfType<PolygonCollider2D>()
             .FirstOrDefault(c => c.gameObject.layer == LayerMask.NameToLayer("GROUND") && !c.CompareTag("StartingPlatform"));
         if (ground) EngineHost.Send(player.gameObject, "OnCollisionEnter2D", new Collision2D { collider = ground });
+        if (!player.isInTheAir) player.distanceFromGround = 0f;
         airborneSince = -1f;
     }
 

@@ -546,6 +546,7 @@ public class GameManager : PersistentSingleton<GameManager>
             yield return null;
         }
 
+        Time.timeScale = 1;
         // Resume sets scale 1 and unlocks input only if the state is still PAUSE.
         Resume();
     }

@@ -117,9 +117,8 @@ public class ResourcesManager : PersistentSingleton<ResourcesManager>
 				};
 				// A second row with the same type throws here on the duplicate key.
 				tankRiderDataList.Add(type, data);
-                // Overwrites the unlock flag every load, so a non-starter rider is set back to 0
-                // each time this runs.
-                PersistentSingleton<PlayerData>.Instance.UnlockedRiders[type] = data.Starter ? 1 : 0;
+                // Starters are owned from the start; a bought rider keeps its saved flag.
+                if (data.Starter) PersistentSingleton<PlayerData>.Instance.UnlockedRiders[type] = 1;
             }
 			else
 			{

@@ -31,6 +31,12 @@ namespace GooglePlayGames
 			}
 		}
 
+		internal static void Reset()
+		{
+			instance = null;
+			DebugLogEnabled = false;
+		}
+
 		public static void InitializeInstance(PlayGamesClientConfiguration configuration)
 		{
 		}

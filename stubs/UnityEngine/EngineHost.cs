@@ -64,21 +64,27 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             Resume(Wait.EndOfFrame);
 
+            DestroyDue();
+            if (pendingLoad != null)
+            {
+                var op = pendingLoad;
+                pendingLoad = null;
+                foreach (var root in objects.Where(g => g.transform.parent == null && !g.persistent && !g.isAsset).ToList()) DestroyNow(root);
+                Build();
+                DestroyDue();
+                SceneManager.RaiseLoaded();
+                op.isDone = true;
+            }
+            Input.EndFrame();
+        }
+
+        static void DestroyDue()
+        {
             foreach (var d in destroyQueue.Where(d => d.Value <= Time.time).ToList())
             {
                 destroyQueue.Remove(d);
                 DestroyNow(d.Key);
             }
-            if (pendingLoad != null)
-            {
-                var op = pendingLoad;
-                pendingLoad = null;
-                foreach (var root in objects.Where(g => g.transform.parent == null && !g.persistent).ToList()) DestroyNow(root);
-                Build();
-                SceneManager.RaiseLoaded();
-                op.isDone = true;
-            }
-            Input.EndFrame();
         }
 
         /// <summary>Clears the world: every object, coroutine, resource, input and the clock.</summary>
@@ -100,6 +106,9 @@ namespace UnityEngine
             Time.Reset();
             Input.EndFrame();
             Input.Clear();
+            GooglePlayGames.PlayGamesPlatform.Reset();
+            Advertisements.Advertisement.Reset();
+            Purchasing.UnityPurchasing.Reset();
         }
 
         /// <summary>Registers an asset that Resources.Load finds under <paramref name="path"/>; a GameObject becomes a prefab outside the scene.</summary>

@@ -91,13 +91,14 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
-            Collect(this, includeInactive, list);
+            Collect(this, includeInactive, list, true);
             return list.ToArray();
         }
 
-        static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
+        /// <summary>The search starts at this object and leaves out the inactive objects below it.</summary>
+        static void Collect<T>(GameObject go, bool includeInactive, List<T> list, bool start = false)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !start && !go.activeSelf) return;
             list.AddRange(go.GetComponents<T>());
             foreach (var child in go.transform.children.ToArray()) Collect(child.gameObject, includeInactive, list);
         }

@@ -10,6 +10,13 @@ namespace UnityEngine.Advertisements
 
 		public static bool isInitialized { get; private set; }
 
+		internal static void Reset()
+		{
+			isInitialized = false;
+			nextResult = null;
+			nextState = null;
+		}
+
 		public static void Initialize(string gameId, bool testMode)
 		{
 			isInitialized = true;

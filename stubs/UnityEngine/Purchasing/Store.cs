@@ -30,6 +30,11 @@ namespace UnityEngine.Purchasing
 		/// <summary>For tests only: the next purchase is delivered through ProcessPurchase.</summary>
 		public static bool DeliverNextPurchase;
 
+		internal static void Reset()
+		{
+			DeliverNextPurchase = false;
+		}
+
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			var store = new Store(listener, builder.products.ConvertAll(d => new Product(d)));
