@@ -461,6 +461,7 @@ public static class Program
     /// <summary>Loads the game's one scene with the prefabs and art it loads.</summary>
     public static void Start()
     {
+        airborneSince = -1f;
         GameScene.RegisterResources();
         EngineHost.LoadScene(GameScene.Build);
     }
