@@ -78,7 +78,7 @@ public static class GameScene
 
         foreach (var row in SheetManager.Dictionaries["PowerUpsData"].Values)
             Sprite("Textures/smdt_powerups/" + row[4]);
-        foreach (var medal in Enum.GetNames(typeof(Achievements.AchievementType)))
+        foreach (var medal in Enum.GetNames(typeof(Achievements.AchievementType)).Except(new[] { "None", "COUNT", "Sonic" }))
             Sprite("Textures/medals/medal_" + medal);
         foreach (var row in SheetManager.Dictionaries["TankRidersData"].Values)
             Sprite("Textures/TankRiderPreviews/" + row[4]);
@@ -115,6 +115,11 @@ public static class GameScene
     {
         var enemy = Prefab(name, typeof(Rigidbody2D), typeof(PolygonCollider2D), typeof(CollisionInfo), enemyClass);
         enemy.layer = LayerMask.NameToLayer("ENEMY");
+        var shooter = enemy.GetComponent<EnemyShootingTank>();
+        if (shooter) shooter.bulletSpawners = new[] { NewChild(shooter, "BulletSpawner") };
+        var teleport = enemy.GetComponent<EnemyTeleportTank>();
+        if (teleport) teleport.spawnedEnemies = new List<EnemyManager.EnemyType> { EnemyManager.EnemyType.MINI_TANK };
+        if (enemy.GetComponent<EnemyMinerHeli>()) NewChild(enemy.transform, "MineSpawner");
         Wire(enemy, new List<Component>());
         return enemy;
     }
@@ -172,7 +177,9 @@ public static class GameScene
             var go = new GameObject(type.Name);
             go.transform.SetParent(canvas.transform, false);
             var screen = (UIScreen)go.AddComponent(type);
-            if (type == typeof(IntroScreen)) go.AddComponent<Animator>();
+            // The intro reads its animator every frame; the summary's open animation lets its values
+            // be filled before OnShown starts counting them up.
+            if (type == typeof(IntroScreen) || type == typeof(SummaryScreen)) go.AddComponent<Animator>();
             if (baseScreen != null) screen.parentScreen = baseScreen;
             if (type == typeof(BaseScreen)) baseScreen = (BaseScreen)screen;
             screens.Add(screen);
@@ -183,7 +190,7 @@ public static class GameScene
         canvas.GetComponent<ScreenManager>().screens = screens.ToArray();
 
         // The camera, the player's tank and the run's managers.
-        var camera = make("Main Camera", new[] { typeof(Camera), typeof(UnityEngine.PostProcessing.PostProcessingBehaviour), typeof(CameraScript) });
+        var camera = make("Main Camera", new[] { typeof(Camera), typeof(UnityEngine.PostProcessing.PostProcessingBehaviour), typeof(CameraScript), typeof(PoisonImageEffect) });
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0, 0, -10);
         make("Statistics", new[] { typeof(Statistics) });
@@ -223,6 +230,7 @@ public static class GameScene
         foreach (var f in typeof(ResourcesManager).GetFields(BindingFlags.Instance | BindingFlags.Public)
                      .Where(f => f.FieldType == typeof(GameObject) && f.GetValue(rm) == null && f.Name != "explosion"))
             f.SetValue(rm, Prefab(f.Name == "massEffectProjectile" ? "MSLaser" : f.Name, typeof(Rigidbody2D), typeof(PolygonCollider2D), BulletClass(f.Name)));
+        Child<ParticleSystem>(rm.enemyBullet, "Trail");
 
         rm.LevelTiles = new List<GameObject> { GroundTilePrefab("GroundTile", true) };
         var levelArt = Enumerable.Range(0, 3).Select(i => new LevelResources

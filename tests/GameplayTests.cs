@@ -1,0 +1,277 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Type = PowerUpData.PowerUpType;
+
+public class GameplayTests : SceneTest
+{
+    static PowerUpsManager PowerUps { get { return Singleton<PowerUpsManager>.Instance; } }
+
+    static PlayerTankBullet[] Shells { get { return Object.FindObjectsOfType<PlayerTankBullet>(); } }
+
+    /// <summary>Into a story run, and on until the tank has landed (which ends its entrance).</summary>
+    static PlayerTank Landed()
+    {
+        StartStoryRun();
+        Program.Run(1f);
+        Assert.False(Game.Player.entrance);
+        Assert.False(Game.Player.isInTheAir);
+        return Game.Player;
+    }
+
+    /// <summary>The host's "mouse" action: button 0 down for a frame and up at a point on the right.</summary>
+    static void Click()
+    {
+        var point = new Vector3(600, 300, 0);
+        EngineHost.Mouse(0, true, point);
+        Program.Run(1f / 60f);
+        EngineHost.Mouse(0, false, point);
+        Program.Run(0.25f);
+    }
+
+    static void PressZ()
+    {
+        EngineHost.Key(KeyCode.Z, true);
+        Program.Run(1f / 60f);
+        EngineHost.Key(KeyCode.Z, false);
+        Program.Run(1f / 60f);
+    }
+
+    /// <summary>The lifetime intel of a player back in the menu after a run: levels catch up on the reload.</summary>
+    static void HaveIntel(int intel)
+    {
+        PlayerData.TotalStatistics.intelCollected = intel;
+        Game.BackToMenu();
+        Program.Run(1f);
+    }
+
+    [Fact]
+    public void TheMouseFiresAShellAndZJumps()
+    {
+        var player = Landed();
+
+        Click();
+        var shell = Assert.Single(Shells);
+        Assert.Equal(BulletType.Default, shell.BulletType);
+        Assert.StartsWith(PersistentSingleton<ResourcesManager>.Instance.playerBullet.name, shell.name);
+        Assert.True(shell.GetComponent<Rigidbody2D>().velocity.x > 0);
+
+        PressZ();
+        Assert.Equal(1, player.jumpCount);
+        Assert.True(player.isInTheAir);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void NothingReachesTheTankWhileInputIsLocked()
+    {
+        var player = Landed();
+
+        InputManager.Lock();
+        Click();
+        PressZ();
+        Assert.Empty(Shells);
+        Assert.Equal(0, player.jumpCount);
+
+        InputManager.Unlock();
+        Click();
+        Assert.Single(Shells);
+    }
+
+    [Fact]
+    public void LocksNestAndAnUnlockWithoutALockDoesNotOpenTheNextLock()
+    {
+        var player = Landed();
+
+        InputManager.Unlock();
+        InputManager.Lock();
+        InputManager.Lock();
+        InputManager.Unlock();
+        PressZ();
+        Assert.Equal(0, player.jumpCount);
+
+        InputManager.Unlock();
+        PressZ();
+        Assert.Equal(1, player.jumpCount);
+    }
+
+    [Fact]
+    public void ATapOnTheRightHalfFiresOnceThoughTheMouseMirrorsIt()
+    {
+        Landed();
+        var at = new Vector2(UnityEngine.Screen.width * 0.75f, UnityEngine.Screen.height / 2f);
+        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+        {
+            EngineHost.Touches(new Touch { fingerId = 0, position = at, phase = phase });
+            EngineHost.Mouse(0, phase == TouchPhase.Began, at);
+            Program.Run(1f / 60f);
+        }
+        Assert.Single(Shells);
+    }
+
+    [Fact]
+    public void TouchingAPickupAppliesItsPowerUpShowsItOnTheHudAndItEndsAfterItsDuration()
+    {
+        var player = Landed();
+        var data = PlayerData.powerUpsData[Type.DOUBLE_JUMP];
+        var pickup = Object.Instantiate(PersistentSingleton<ResourcesManager>.Instance.PowerupPickup, player.transform.position, Quaternion.identity);
+        pickup.GetComponent<PowerUpPickup>().type = Type.DOUBLE_JUMP;
+
+        EngineHost.Send(pickup, "OnTriggerEnter2D", player.GetComponent<Collider2D>());
+        Program.Run(0.1f);
+
+        Assert.False(pickup);
+        Assert.Equal(new[] { Type.DOUBLE_JUMP }, PowerUps.activePowerUps);
+        Assert.Equal(2, player.maxJumpCount);
+        var hud = Screen<HUDScreen>();
+        Assert.Equal(data.name, hud.powerUpNameText.text);
+        var icon = Assert.Single(hud.powerUpGrid.GetComponentsInChildren<Image>());
+        Assert.Equal("ico_powerup_double_jump_1", icon.sprite.name);
+
+        // The first pickup of a kind explains it, with the game held until Continue.
+        Assert.True(Screen<PowerUpTutorialScreen>().IsVisible);
+        Program.Run(1f);
+        Assert.Equal(new[] { data.CurrentDuration() }, PowerUps.activePowerUpTimes);
+        Screen<PowerUpTutorialScreen>().OnButton_Continue();
+        Program.Run(data.CurrentDuration() - 1f);
+        Assert.Contains(Type.DOUBLE_JUMP, PowerUps.activePowerUps);
+        Assert.InRange(hud.powerupTimers[0].fillAmount, 0.01f, 0.1f);
+
+        Program.Run(1.2f);
+        Assert.Empty(PowerUps.activePowerUps);
+        Assert.Equal(1, player.maxJumpCount);
+        Assert.Empty(hud.powerUpGrid.GetComponentsInChildren<Image>());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void APlayerShellKillsAnEnemyWithAnExplosion()
+    {
+        Landed();
+        PlayerData.SeenEnemyTypes[EnemyManager.EnemyType.TANK] = 1;
+        var at = CameraScript.Instance.transform.position + new Vector3(4, 0, 10);
+        var enemy = Singleton<EnemyManager>.Instance.CreateEnemy(EnemyManager.EnemyType.TANK, at, true);
+        Click();
+        var shell = Assert.Single(Shells);
+
+        EngineHost.Send(shell.gameObject, "OnTriggerEnter2D", enemy.GetComponent<Collider2D>());
+
+        Assert.True(enemy.destroyed);
+        Assert.False(shell.gameObject.activeSelf);
+        Assert.Contains(PersistentSingleton<EffectsManager>.Instance.GetComponentsInChildren<ParticleSystem>(),
+            fx => fx.name.StartsWith("BasicExplosion") && fx.transform.position == enemy.transform.position);
+        Program.Run(0.2f);
+        Assert.False(enemy.gameObject.activeSelf);
+        Assert.Equal(1, Singleton<Statistics>.Instance.EnemiesKilled);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void TheSummaryGetsThePowerUpLevelsPassedBetweenTwoIntelTotalsAndTheNextOne()
+    {
+        var passed = PowerUpsManager.GetPowerupsBetween(10, 45);
+
+        Assert.Equal(new[] { Type.RAPID_FIRE, Type.BALLOONS, Type.SMASH }, passed.Select(u => u.powerup.type));
+        Assert.Equal(new[] { 20, 40, 70 }, passed.Select(u => u.unlockValue));
+        Assert.Equal(new[] { 0.5f, 0f, 0f }, passed.Select(u => u.startProgress));
+        Assert.Equal(new[] { 1f, 1f, 5f / 30f }, passed.Select(u => u.currentProgress));
+        Assert.DoesNotContain(passed, u => u.isLast);
+    }
+
+    [Fact]
+    public void TheLastLevelPassedIsMarkedLastAndNothingIsListedOnceAllAreUnlocked()
+    {
+        var last = Assert.Single(PowerUpsManager.GetPowerupsBetween(1900, 2100));
+        Assert.True(last.isLast);
+        Assert.Equal(3, last.powerupLevel);
+        Assert.Empty(PowerUpsManager.GetPowerupsBetween(2000, 2100));
+    }
+
+    [Fact]
+    public void TimersStopWhilePausedAndPickingAnActivePowerUpAgainGivesItsFullTimeBack()
+    {
+        Landed();
+        PowerUps.ApplyPowerUp(Type.BIG_BULLET, 0, true);
+        Program.Run(2f);
+        float left = PowerUps.activePowerUpTimes[0];
+        Assert.InRange(left, 9.8f, 10.2f);
+
+        Game.Pause();
+        Program.Run(2f);
+        Assert.Equal(left, PowerUps.activePowerUpTimes[0]);
+        Game.Resume();
+
+        PowerUps.ApplyPowerUp(Type.BIG_BULLET, 0, true);
+        Assert.Equal(new[] { 12f }, PowerUps.activePowerUpTimes);
+    }
+
+    [Fact]
+    public void AtMostMaxPowerUpsCountAreActiveTheOldestMakesRoomAndALockedOneIsNotApplied()
+    {
+        HaveIntel(100);
+        var player = Landed();
+        foreach (var type in new[] { Type.DOUBLE_JUMP, Type.BIG_BULLET, Type.RAPID_FIRE, Type.SMASH })
+            PowerUps.ApplyPowerUp(type, PlayerData.powerUpsData[type].UnlockedLevel, true);
+        PowerUps.ApplyPowerUp(Type.LASER, PlayerData.powerUpsData[Type.LASER].UnlockedLevel, true);
+
+        Assert.Equal(new[] { Type.BIG_BULLET, Type.RAPID_FIRE, Type.SMASH }, PowerUps.activePowerUps);
+        Assert.Equal(PlayerData.maxPowerUpsCount, PowerUps.activePowerUpTimes.Count);
+        Assert.Equal(1, player.maxJumpCount);
+        Assert.True(player.activeSmash);
+        Assert.Equal(0.3f, player.rapidFire);
+        Assert.False(player.activeLaser);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AMassEffectShotLiftsAnEnemyThatCountsAsAKillOnceItLeavesTheScreen()
+    {
+        HaveIntel(620);
+        Landed();
+        PowerUps.ApplyPowerUp(Type.MASS_EFFECT, 0, true);
+        PlayerData.SeenEnemyTypes[EnemyManager.EnemyType.TANK] = 1;
+        var enemy = Singleton<EnemyManager>.Instance.CreateEnemy(EnemyManager.EnemyType.TANK, CameraScript.Instance.transform.position + new Vector3(4, 0, 10), true);
+        Click();
+        Assert.Empty(Shells);
+        var shot = Assert.Single(Object.FindObjectsOfType<MELaser>());
+
+        EngineHost.Send(shot.gameObject, "OnTriggerEnter2D", enemy.GetComponent<Collider2D>());
+        Assert.Contains(enemy, PowerUps.objectsHitByMEGun);
+        Assert.False(enemy.destroyed);
+        Assert.False(enemy.attack);
+        Assert.Equal(1, PlayerData.intelCollected);
+
+        enemy.transform.position += new Vector3(0, 30, 0);
+        Program.Run(0.1f);
+        Assert.Empty(PowerUps.objectsHitByMEGun);
+        Assert.False(enemy.gameObject.activeSelf);
+        Assert.Equal(1, Singleton<Statistics>.Instance.EnemiesKilled);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void TheForceFieldTakesItsShieldLifeInHitsThenTheMushroomOneHitBeforeTheTankLosesHp()
+    {
+        HaveIntel(400);
+        var player = Landed();
+        PowerUps.ApplyPowerUp(Type.FORCE_FIELD, 0, true);
+        PowerUps.ApplyPowerUp(Type.MUSHROOM, 0, true);
+        Assert.Equal(Vector3.one * 1.5f, player.transform.localScale);
+        float hp = player.HP;
+        System.Action hit = () => EngineHost.Send(ProjectileManager.Spawn<GameObject>(BulletType.EnemyDefault, player.transform.position, Quaternion.identity),
+            "OnTriggerEnter2D", player.GetComponent<Collider2D>());
+
+        hit();
+        Assert.True(player.ForceField);
+        hit();
+        Assert.False(player.ForceField);
+        Assert.Equal(new[] { Type.MUSHROOM }, PowerUps.activePowerUps);
+        hit();
+        Assert.Empty(PowerUps.activePowerUps);
+        Assert.Equal(Vector3.one, player.transform.localScale);
+        Assert.Equal(hp, player.HP);
+        hit();
+        Assert.Equal(hp - 1, player.HP);
+    }
+}
