@@ -628,7 +628,7 @@ public static class Program
         var screen = ScreenManager.Instance ? ScreenManager.Instance.CurrentScreen : null;
         string report = "[state " + (gm ? gm.state.ToString() : "-") + ", screen " + (screen ? screen.GetType().Name : "-");
         if (gm && gm.Player && gm.state == GameManager.GameState.GAME)
-            report += ", distance " + PlayerData.currentDistance + ", HP " + gm.Player.HP + (gm.Player.isInTheAir ? ", in the air" : "")
+            report += (ScreenManager.GetScreen<HUDScreen>().IsVisible ? ", HUD" : "") + ", distance " + PlayerData.currentDistance + ", HP " + gm.Player.HP + (gm.Player.isInTheAir ? ", in the air" : "")
                 + ", shells " + UnityEngine.Object.FindObjectsOfType<PlayerTankBullet>().Length
                 + ", enemies " + UnityEngine.Object.FindObjectsOfType<Enemy>().Length;
         report += "]";
