@@ -450,6 +450,8 @@ public static class Program
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Start();
+        Run(FrameTime);
+        Report();
         PlayIntro();
         Report();
 
