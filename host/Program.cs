@@ -155,7 +155,7 @@ public static class GameScene
 
         // Persistent managers first: their Awake loads what the others read.
         make("GameDataManager", new[] { typeof(GameDataManager) });
-        var settings = make("GlobalSettings", new[] { typeof(GlobalSettings) });
+        make("GlobalSettings", new[] { typeof(GlobalSettings) });
         make("PlayerData", new[] { typeof(PlayerData) });
         var levelManager = make("LevelManager", new[] { typeof(LevelManager) });
         make("GameManager", new[] { typeof(GameManager) });
