@@ -75,7 +75,7 @@ public class InteractablesManager : Singleton<InteractablesManager>
         }
     }
 
-    bool GetPointOnGround(float distance, out Vector2 position, out float angle)
+    public bool GetPointOnGround(float distance, out Vector2 position, out float angle)
     {
         Vector3 rayPos = new Vector3(distance + PlayerData.startDistance, CameraScript.Instance.transform.position.y + 50f); // 25 (up) + 25 (down)
         // The ray covers from 50 above to 50 below the camera's height.

@@ -334,13 +334,12 @@ public class PowerUpsManager : Singleton<PowerUpsManager>
         // Nothing unlocked yet: the spot is skipped.
         if (types.Count == 0) return true;
 
-        // Distances are displayed distances; the world x adds back where the run started.
-        float x = distance - PlayerData.startCheckpointPosition + PlayerData.startDistance;
-        Vector2 rayPos = new Vector2(x, CameraScript.Instance.transform.position.y + 50f);
-        RaycastHit2D hit = Physics2D.Raycast(rayPos, -Vector2.up, 100, 1 << LayerMask.NameToLayer("GROUND"));
-        if (hit.collider == null) return false;
+        // Distances are displayed distances; the ground is found the way checkpoints find it.
+        Vector2 point;
+        float angle;
+        if (!Singleton<InteractablesManager>.Instance.GetPointOnGround(distance - PlayerData.startCheckpointPosition, out point, out angle)) return false;
 
-        GameObject pickup = Instantiate(PersistentSingleton<ResourcesManager>.Instance.PowerupPickup, hit.point + Vector2.up * 1.5f, Quaternion.identity);
+        GameObject pickup = Instantiate(PersistentSingleton<ResourcesManager>.Instance.PowerupPickup, point + Vector2.up * 1.5f, Quaternion.identity);
         pickup.GetComponent<PowerUpPickup>().type = types[Random.Range(0, types.Count)];
         return true;
     }
