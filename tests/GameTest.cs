@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -45,6 +46,13 @@ public abstract class SceneTest : GameTest
     protected static GameManager Game { get { return GameManager.Instance; } }
 
     protected static T Screen<T>() where T : UIScreen { return ScreenManager.GetScreen<T>(); }
+
+    /// <summary>The processing screen's header text (its "Processing" or "Error" entry).</summary>
+    protected static string ProcessingHeader()
+    {
+        return Screen<ProcessingScreen>().GetComponentsInChildren<NGTextReplacer>(true)
+            .First(r => r.name == "HeaderReplacer").GetComponent<UnityEngine.UI.Text>().text;
+    }
 
     /// <summary>From the menu through the tutorial's play button into a story run.</summary>
     protected static void StartStoryRun()

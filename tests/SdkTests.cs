@@ -13,11 +13,6 @@ public class SdkTests : SceneTest
         return Screen<ScoresScreen>().GetComponentsInChildren<LeaderboardsElement>().Where(e => e.rank.text != "").ToArray();
     }
 
-    static string ProcessingHeader()
-    {
-        return Screen<ProcessingScreen>().GetComponentsInChildren<NGTextReplacer>(true).First(r => r.name == "HeaderReplacer").GetComponent<Text>().text;
-    }
-
     [Fact]
     public void SubmittedScoreComesBackInTheScoresList()
     {

@@ -8,12 +8,6 @@ using Xunit;
 
 public class ServicesTests : SceneTest
 {
-    static string ProcessingHeader()
-    {
-        return Screen<ProcessingScreen>().GetComponentsInChildren<NGTextReplacer>(true)
-            .First(r => r.name == "HeaderReplacer").GetComponent<Text>().text;
-    }
-
     static Enemy SeenTank()
     {
         PlayerData.SeenEnemyTypes[EnemyManager.EnemyType.TANK] = 1;
