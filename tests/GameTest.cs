@@ -54,9 +54,10 @@ public abstract class SceneTest : GameTest
             .First(r => r.name == "HeaderReplacer").GetComponent<UnityEngine.UI.Text>().text;
     }
 
-    /// <summary>From the menu through the tutorial's play button into a story run.</summary>
+    /// <summary>From the menu through the tutorial's play button into a story run, as a player who has met every enemy type (so no introduction holds the run).</summary>
     protected static void StartStoryRun()
     {
+        foreach (var type in PlayerData.SeenEnemyTypes.Keys.ToList()) PlayerData.SeenEnemyTypes[type] = 1;
         Screen<MenuScreen>().OnButton_Play();
         Program.Run(0.5f);
         Screen<TutorialScreen>().OnButton_Play();

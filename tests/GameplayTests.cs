@@ -115,10 +115,17 @@ public class GameplayTests : SceneTest
     {
         var player = Landed();
         var data = PlayerData.powerUpsData[Type.DOUBLE_JUMP];
-        var pickup = Object.Instantiate(PersistentSingleton<ResourcesManager>.Instance.PowerupPickup, player.transform.position, Quaternion.identity);
-        pickup.GetComponent<PowerUpPickup>().type = Type.DOUBLE_JUMP;
+        GlobalSettings.DebugSpawnList.Add(Type.DOUBLE_JUMP);
+        // The first pickup lies 80 units on; PowerUpsManager places it once it is 30 units ahead.
+        player.transform.position += new Vector3(30, 0, 0);
+        PowerUpPickup pickup = null;
+        for (int i = 0; i < 600 && !pickup; i++)
+        {
+            Program.Run(1f / 60f);
+            pickup = Object.FindObjectOfType<PowerUpPickup>();
+        }
 
-        EngineHost.Send(pickup, "OnTriggerEnter2D", player.GetComponent<Collider2D>());
+        EngineHost.Send(pickup.gameObject, "OnTriggerEnter2D", player.GetComponent<Collider2D>());
         Program.Run(0.1f);
 
         Assert.False(pickup);
@@ -149,7 +156,6 @@ public class GameplayTests : SceneTest
     public void APlayerShellKillsAnEnemyWithAnExplosion()
     {
         Landed();
-        PlayerData.SeenEnemyTypes[EnemyManager.EnemyType.TANK] = 1;
         var at = CameraScript.Instance.transform.position + new Vector3(4, 0, 10);
         var enemy = Singleton<EnemyManager>.Instance.CreateEnemy(EnemyManager.EnemyType.TANK, at, true);
         Click();
@@ -230,7 +236,6 @@ public class GameplayTests : SceneTest
         HaveIntel(620);
         Landed();
         PowerUps.ApplyPowerUp(Type.MASS_EFFECT, 0, true);
-        PlayerData.SeenEnemyTypes[EnemyManager.EnemyType.TANK] = 1;
         var enemy = Singleton<EnemyManager>.Instance.CreateEnemy(EnemyManager.EnemyType.TANK, CameraScript.Instance.transform.position + new Vector3(4, 0, 10), true);
         Click();
         Assert.Empty(Shells);

@@ -25,7 +25,7 @@ public class RunCombatTests : SceneTest
         return null;
     }
 
-    /// <summary>Moves the enemy next to the tank, as it would drive there (the camera, led by ground raycasts that find nothing here, would lose it far off).</summary>
+    /// <summary>Moves the enemy next to the tank, as it would drive there (nothing moves by physics here).</summary>
     static Enemy Near(Enemy enemy, float dx, float dy = 0f)
     {
         enemy.transform.position = Game.Player.transform.position + new Vector3(dx, dy, 0);
@@ -93,8 +93,7 @@ public class RunCombatTests : SceneTest
     {
         StartStoryRun();
         Program.Run(1f);
-        // The miner heli holds its height over ground that no raycast finds here, so it falls away.
-        foreach (var type in EnemyManager.Instance.enemyDataDict.Keys.Where(t => t != Type.MINER_HELI))
+        foreach (var type in EnemyManager.Instance.enemyDataDict.Keys)
         {
             var enemy = Create(type, 10);
             Program.Run(1.1f);
@@ -195,7 +194,6 @@ public class RunCombatTests : SceneTest
     public void ARevivalByAdBringsTheTankBackOnceAndItsNextDeathEndsTheRun()
     {
         PlayerData.TotalStatistics.intelCollected = GlobalSettings.ReviveUnlockIntel;
-        PlayerData.SeenEnemyTypes[Type.TANK] = PlayerData.SeenEnemyTypes[Type.MINI_TANK] = 1;
         StartStoryRun();
         Touch("Body", Create(Type.TANK, 2));
         Touch("Body", Create(Type.TANK, 3));
@@ -235,11 +233,9 @@ public class RunCombatTests : SceneTest
     public void TheFirstSightingOfAnEnemyTypeIntroducesItAndTheTankpediaThenListsItAsSeen()
     {
         StartStoryRun();
-        var tank = Spawned();
-        var view = Camera.main.transform.position;
-        tank.transform.position = new Vector3(view.x + 5, view.y, 0);
-        Program.Run(0.1f);
+        PlayerData.SeenEnemyTypes[Type.TANK] = 0; // no Grunt Tank met yet
         var intro = Screen<EnemyTutorialScreen>();
+        for (int i = 0; i < 600 && !intro.IsVisible; i++) Program.Run(1f / 60f);
         Assert.True(intro.IsVisible);
         Assert.Equal("Grunt Tank", intro.headerText.text);
         Assert.Equal(0f, Time.timeScale);

@@ -1,16 +1,21 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class RunProgressTests : SceneTest
 {
-    /// <summary>Places a checkpoint at the tank as InteractablesManager.SpawnCheckpoint does (its ground raycast finds nothing here).</summary>
-    static Checkpoint Place(Checkpoint prefab, int index)
+    /// <summary>From 40 units before the level's checkpoint <paramref name="index"/>, drives on until InteractablesManager has placed it ahead.</summary>
+    static Checkpoint Reach(int index)
     {
-        var checkpoint = Object.Instantiate(prefab);
-        checkpoint.transform.position = Game.Player.transform.position;
-        checkpoint.SetData(LevelManager.Checkpoints[index]);
-        return checkpoint;
+        Game.Player.transform.position += new Vector3(LevelManager.Checkpoints[index].Distance - 40 - PlayerData.currentDistance, 0, 0);
+        for (int i = 0; i < 600; i++)
+        {
+            Program.Run(1f / 60f);
+            var placed = Object.FindObjectsOfType<Checkpoint>().FirstOrDefault(c => !c.Touched);
+            if (placed) return placed;
+        }
+        return null;
     }
 
     static void Pass(Checkpoint checkpoint, Collider2D collider = null)
@@ -18,24 +23,27 @@ public class RunProgressTests : SceneTest
         EngineHost.Send(checkpoint.gameObject, "OnTriggerEnter2D", collider ?? Game.Player.GetComponent<Collider2D>());
     }
 
-    /// <summary>The enemies seen in the frames of a drive (the far ones leave at once).</summary>
-    static int EnemiesSeenDriving(float seconds)
+    /// <summary>The enemies that come into play in the frames of a drive (those already in play don't count).</summary>
+    static int EnemiesSpawnedDriving(float seconds)
     {
-        var seen = new HashSet<Enemy>();
+        int spawned = 0;
+        var alive = new HashSet<Enemy>(Object.FindObjectsOfType<Enemy>());
         for (float t = 0; t < seconds; t += 1f / 60f)
         {
             Program.Run(1f / 60f);
-            seen.UnionWith(Object.FindObjectsOfType<Enemy>());
+            var now = new HashSet<Enemy>(Object.FindObjectsOfType<Enemy>());
+            spawned += now.Count(e => !alive.Contains(e));
+            alive = now;
         }
-        return seen.Count;
+        return spawned;
     }
 
     [Fact]
     public void PassingACheckpointStoresItRewardsIntelAndTheNextRunStartsThere()
     {
         StartStoryRun();
-        var checkpoint = Place(ResourcesManager.Instance.Checkpoint, 1);
-        Program.Run(0.1f);
+        var checkpoint = Reach(1);
+        Assert.Equal(PlayerData.startDistance + 250 + 2, checkpoint.transform.position.x, 3);
         Pass(checkpoint);
         Program.Run(0.1f);
 
@@ -57,7 +65,9 @@ public class RunProgressTests : SceneTest
     public void CrossingTheFinishLineEndsTheRunAtTheLevelsLengthUnlocksSwampAndShowsTheSummary()
     {
         StartStoryRun();
-        Pass(Place(ResourcesManager.Instance.FinishLine, LevelManager.Checkpoints.Count - 1));
+        var finish = Reach(LevelManager.Checkpoints.Count - 1);
+        Assert.True(finish.IsFinishLine);
+        Pass(finish);
 
         Assert.Equal(GameManager.GameState.ENDGAMESEQUENCE, Game.state);
         var swamp = PlayerData.Instance.LevelUnlockStates[Level.Swamp];
@@ -83,7 +93,7 @@ public class RunProgressTests : SceneTest
         Assert.Equal(1f, EnemyManager.Instance.spawnRate);
 
         Game.Player.transform.position += new Vector3(500, 0, 0);
-        Assert.NotEqual(0, EnemiesSeenDriving(0.1f));
+        Assert.NotEqual(0, EnemiesSpawnedDriving(0.1f));
         float expected = 1f + 2f * (PlayerData.currentDistance - 1000) / 2000f;
         Assert.Equal(expected, EnemyManager.Instance.spawnRate, 3);
 
@@ -100,12 +110,11 @@ public class RunProgressTests : SceneTest
         StartStoryRun();
         Assert.False(Screen<HUDScreen>().IsVisible);
 
-        var first = Place(ResourcesManager.Instance.Checkpoint, 1);
-        Pass(first);
+        Pass(Object.FindObjectOfType<Checkpoint>());
         Assert.True(Screen<HUDScreen>().IsVisible);
         Assert.Equal(0, PlayerData.intelCollected);
 
-        var next = Place(ResourcesManager.Instance.Checkpoint, 2);
+        var next = Reach(2);
         Pass(next, Game.Player.GetComponentInChildren<Chassis>().GetComponent<Collider2D>());
         Assert.Equal(1, PlayerData.Instance.CurrentLevelCheckpointIndex);
         Pass(next);
@@ -121,7 +130,7 @@ public class RunProgressTests : SceneTest
         PlayerData.Instance.CurrentLevelCheckpointIndex = LevelManager.Checkpoints.Count - 2;
         StartStoryRun();
         Game.Player.transform.position += new Vector3(1000 - 39 - PlayerData.currentDistance, 0, 0);
-        Assert.Equal(0, EnemiesSeenDriving(3f));
+        Assert.Equal(0, EnemiesSpawnedDriving(3f));
         Assert.Equal(GameManager.GameMode.STORY, Game.Mode);
         Assert.Empty(EngineHost.Errors);
     }

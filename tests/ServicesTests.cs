@@ -8,15 +8,14 @@ using Xunit;
 
 public class ServicesTests : SceneTest
 {
-    static Enemy SeenTank()
+    static Enemy Tank()
     {
-        PlayerData.SeenEnemyTypes[EnemyManager.EnemyType.TANK] = 1;
         return EnemyManager.Instance.CreateEnemy(EnemyManager.EnemyType.TANK, Game.Player.transform.position + Vector3.right, true);
     }
 
     static void RamUntilDown(PlayerTank tank)
     {
-        for (float hp = tank.HP; hp > 0; hp--) tank.Collision(false, SeenTank());
+        for (float hp = tank.HP; hp > 0; hp--) tank.Collision(false, Tank());
     }
 
     static ContinueScreen DieWithReviveOffered()
@@ -112,7 +111,7 @@ public class ServicesTests : SceneTest
     public void FourQuickKillsShowTheDoubleKillLabelFromTheSheet()
     {
         StartStoryRun();
-        for (int i = 0; i < 4; i++) SeenTank().Die();
+        for (int i = 0; i < 4; i++) Tank().Die();
         Program.Run(0.5f);
 
         Assert.Equal(1, PlayerData.TotalStatistics.streaks[StreakManager.StreakType.Double]);

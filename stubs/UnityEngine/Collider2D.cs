@@ -1,4 +1,7 @@
-// Plain stand-in for the engine's 2D colliders: they hold their shape and flags; nothing collides unless the host delivers it.
+// Plain stand-in for the engine's 2D colliders: they hold their shape and flags, and Physics2D's queries
+// find them by their shape; nothing collides unless the host delivers it.
+using System.Linq;
+
 namespace UnityEngine
 {
 	public class Collider2D : Behaviour
@@ -8,6 +11,9 @@ namespace UnityEngine
 		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+		// The outline in world space that Physics2D's queries test; none for a collider with no shape.
+		internal virtual Vector2[] Shape() { return new Vector2[0]; }
 	}
 
 	public class PolygonCollider2D : Collider2D
@@ -25,5 +31,7 @@ namespace UnityEngine
 				return b;
 			}
 		}
+
+		internal override Vector2[] Shape() { return points.Select(p => (Vector2)transform.TransformPoint(p)).ToArray(); }
 	}
 }
