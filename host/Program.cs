@@ -115,6 +115,7 @@ public static class GameScene
     {
         var enemy = Prefab(name, typeof(Rigidbody2D), typeof(PolygonCollider2D), typeof(CollisionInfo), enemyClass);
         enemy.layer = LayerMask.NameToLayer("ENEMY");
+        enemy.GetComponent<PolygonCollider2D>().points = new[] { new Vector2(-1, -0.8f), new Vector2(1, -0.8f), new Vector2(1, 0.8f), new Vector2(-1, 0.8f) };
         var shooter = enemy.GetComponent<EnemyShootingTank>();
         if (shooter) shooter.bulletSpawners = new[] { NewChild(shooter, "BulletSpawner") };
         var teleport = enemy.GetComponent<EnemyTeleportTank>();
@@ -224,6 +225,9 @@ public static class GameScene
         rm.Checkpoint = PrefabOf<Checkpoint>("Checkpoint");
         rm.FinishLine = PrefabOf<Checkpoint>("FinishLine");
         rm.FinishLine.IsFinishLine = true;
+        rm.PowerupPickup.GetComponent<PolygonCollider2D>().isTrigger = true;
+        rm.Checkpoint.gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
+        rm.FinishLine.gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
         rm.IntelParticle = PrefabOf<IntelParticle>("IntelParticle");
         rm.SmashAfterShock = PrefabOf<AfterShock>("SmashAfterShock");
         rm.PowerupEndAnimation = PrefabOf<PowerUpEndAnimation>("PowerupEndAnimation");
@@ -374,6 +378,7 @@ public static class GameScene
         Child<Chassis>(tank, "Chassis").gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
 
         var barrel = Child<Barrel>(tank, "Barrel");
+        barrel.gameObject.AddComponent<PolygonCollider2D>();
         var balloons = Child<Balloons>(tank, "Balloons");
         balloons.enabled = false;
         balloons.playerTransform = tank.transform;
@@ -532,6 +537,10 @@ public static class Program
                 UnityEngine.Object.FindObjectsOfType<Slider>().First(b => b.name == words[1]).value = Seconds(words, 2, 0f);
                 Run(FrameTime);
                 break;
+            case "touch":
+                Contact(words[1], words[2]);
+                Run(0.25f);
+                break;
             case "show":
                 Show(words[1]);
                 break;
@@ -552,10 +561,49 @@ public static class Program
         var owner = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
         var member = type.GetMember(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).First();
         var value = member is FieldInfo f ? f.GetValue(owner) : ((PropertyInfo)member).GetValue(owner);
-        var parts = value == null || !value.GetType().IsValueType || value.GetType().IsPrimitive ? new string[0]
+        var parts = value == null || !value.GetType().IsValueType || value.GetType().IsPrimitive || value.GetType().IsEnum ? new string[0]
             : value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))
                 .Concat(value.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))).ToArray();
         System.Console.Out.WriteLine(target + ": " + (parts.Length == 0 ? value + "" : string.Join(", ", parts)));
+    }
+
+    /// <summary>
+    /// The contact the physics engine would report between two objects, each the live object nearest
+    /// the tank that holds the game's component of that name, or the tank's own part of that name.
+    /// Both get OnTriggerEnter2D when either collider is a trigger, else OnCollisionEnter2D.
+    /// </summary>
+    static void Contact(string a, string b)
+    {
+        var first = ColliderOf(a);
+        var second = ColliderOf(b);
+        if (!first || !second) return;
+        if (first.isTrigger || second.isTrigger)
+        {
+            EngineHost.Send(first.gameObject, "OnTriggerEnter2D", second);
+            EngineHost.Send(second.gameObject, "OnTriggerEnter2D", first);
+        }
+        else
+        {
+            EngineHost.Send(first.gameObject, "OnCollisionEnter2D", Collision(second, first.transform.position));
+            EngineHost.Send(second.gameObject, "OnCollisionEnter2D", Collision(first, first.transform.position));
+        }
+    }
+
+    static Collider2D ColliderOf(string name)
+    {
+        var tank = GameManager.Instance.Player.transform;
+        var part = tank.Find(name);
+        var type = typeof(GameManager).Assembly.GetType(name);
+        var holder = part ? part.gameObject : type == null || !typeof(Component).IsAssignableFrom(type) ? null
+            : UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().OrderBy(c => Vector3.Distance(c.transform.position, tank.position)).Select(c => c.gameObject).FirstOrDefault();
+        var collider = holder ? holder.GetComponentInChildren<Collider2D>() : null;
+        if (!collider) System.Console.Out.WriteLine("? nothing in play is a " + name);
+        return collider;
+    }
+
+    static Collision2D Collision(Collider2D other, Vector2 at)
+    {
+        return new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = at, normal = Vector2.up } } };
     }
 
     /// <summary>One finger goes down at <paramref name="from"/>, moves to <paramref name="to"/> and lifts.</summary>
@@ -577,7 +625,7 @@ public static class Program
         return words.Length > index ? float.Parse(words[index], CultureInfo.InvariantCulture) : fallback;
     }
 
-    /// <summary>A click on a screen's button calls the method the scene's button is bound to, e.g. MenuScreen.OnButton_Play.</summary>
+    /// <summary>A click on a screen's button calls the method the scene's button is bound to, e.g. MenuScreen.OnButton_Play; a screen's own buttons can't be clicked while it isn't shown.</summary>
     static void Click(string target)
     {
         int dot = target.LastIndexOf('.');
@@ -585,6 +633,11 @@ public static class Program
         var component = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault()
             ?? ScreenManager.Instance.screens.FirstOrDefault(type.IsInstanceOfType);
         var method = type.GetMethod(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (component is UIScreen screen && method.Name.StartsWith("OnButton_") && !(screen.IsVisible && screen.gameObject.activeInHierarchy))
+        {
+            System.Console.Out.WriteLine("? " + type.Name + " is not shown");
+            return;
+        }
         var args = method.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray();
         method.Invoke(component, args);
     }
@@ -604,21 +657,19 @@ public static class Program
     /// <summary>
     /// The physics engine's part that the game can't do without: the ground carries the tank
     /// forward at its body's speed, and half a second after the tank leaves the ground it touches
-    /// the ground again and the engine reports that contact; while it is down, its ground ray
-    /// (PlayerTank.distanceFromGround) finds the ground right under it.
+    /// the ground again and the engine reports that contact.
     /// </summary>
     static void Physics()
     {
         var player = GameManager.Instance ? GameManager.Instance.Player : null;
         if (!player) return;
         player.transform.position += new Vector3(player.GetComponent<Rigidbody2D>().velocity.x * Time.deltaTime, 0f, 0f);
-        if (!player.isInTheAir) { airborneSince = -1f; player.distanceFromGround = 0f; return; }
+        if (!player.isInTheAir) { airborneSince = -1f; return; }
         if (airborneSince < 0f) { airborneSince = Time.time; return; }
         if (Time.time - airborneSince < 0.5f) return;
         var ground = UnityEngine.Object.FindObjectsOfType<PolygonCollider2D>()
             .FirstOrDefault(c => c.gameObject.layer == LayerMask.NameToLayer("GROUND") && !c.CompareTag("StartingPlatform"));
-        if (ground) EngineHost.Send(player.gameObject, "OnCollisionEnter2D", new Collision2D { collider = ground });
-        if (!player.isInTheAir) player.distanceFromGround = 0f;
+        if (ground) EngineHost.Send(player.gameObject, "OnCollisionEnter2D", Collision(ground, player.transform.position));
         airborneSince = -1f;
     }
 
@@ -632,7 +683,9 @@ public static class Program
         if (gm && gm.Player && gm.state == GameManager.GameState.GAME)
             report += (ScreenManager.GetScreen<HUDScreen>().IsVisible ? ", HUD" : "") + ", distance " + PlayerData.currentDistance + ", HP " + gm.Player.HP + (gm.Player.isInTheAir ? ", in the air" : "")
                 + ", shells " + UnityEngine.Object.FindObjectsOfType<PlayerTankBullet>().Length
-                + ", enemies " + UnityEngine.Object.FindObjectsOfType<Enemy>().Length;
+                + ", enemies " + UnityEngine.Object.FindObjectsOfType<Enemy>().Length
+                + ", checkpoints " + UnityEngine.Object.FindObjectsOfType<Checkpoint>().Length
+                + ", pickups " + UnityEngine.Object.FindObjectsOfType<PowerUpPickup>().Length;
         report += "]";
         if (report != lastReport) System.Console.Out.WriteLine(report);
         lastReport = report;
