@@ -74,9 +74,10 @@ namespace UnityEngine
 			return Colliders(layerMask).Where(c => Overlaps(c.Shape(), box)).ToArray();
 		}
 
+		// A collider with no shape is in the list but is never crossed nor overlapped.
 		static IEnumerable<Collider2D> Colliders(int layerMask)
 		{
-			return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Shape().Length > 0);
+			return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0);
 		}
 
 		static Vector2[] Box(Vector2 center, Vector2 size, float angle)
