@@ -54,6 +54,18 @@ public abstract class SceneTest : GameTest
             .First(r => r.name == "HeaderReplacer").GetComponent<UnityEngine.UI.Text>().text;
     }
 
+    /// <summary>Runs frames of 1/60 s, ten seconds at most, until <paramref name="found"/> gives a live object, and returns it (null when none comes).</summary>
+    protected static T RunUntil<T>(Func<T> found) where T : UnityEngine.Object
+    {
+        for (int i = 0; i < 600; i++)
+        {
+            Program.Run(1f / 60f);
+            var result = found();
+            if (result) return result;
+        }
+        return null;
+    }
+
     /// <summary>From the menu through the tutorial's play button into a story run, as a player who has met every enemy type (so no introduction holds the run).</summary>
     protected static void StartStoryRun()
     {

@@ -118,12 +118,7 @@ public class GameplayTests : SceneTest
         GlobalSettings.DebugSpawnList.Add(Type.DOUBLE_JUMP);
         // The first pickup lies 80 units on; PowerUpsManager places it once it is 30 units ahead.
         player.transform.position += new Vector3(30, 0, 0);
-        PowerUpPickup pickup = null;
-        for (int i = 0; i < 600 && !pickup; i++)
-        {
-            Program.Run(1f / 60f);
-            pickup = Object.FindObjectOfType<PowerUpPickup>();
-        }
+        var pickup = RunUntil(() => Object.FindObjectOfType<PowerUpPickup>());
 
         EngineHost.Send(pickup.gameObject, "OnTriggerEnter2D", player.GetComponent<Collider2D>());
         Program.Run(0.1f);

@@ -16,13 +16,7 @@ public class RunCombatTests : SceneTest
     /// <summary>Runs the run until EnemyManager has spawned a live enemy.</summary>
     static Enemy Spawned()
     {
-        for (int i = 0; i < 600; i++)
-        {
-            Program.Run(1f / 60f);
-            var enemy = Object.FindObjectsOfType<Enemy>().FirstOrDefault(e => !e.destroyed);
-            if (enemy) return enemy;
-        }
-        return null;
+        return RunUntil(() => Object.FindObjectsOfType<Enemy>().FirstOrDefault(e => !e.destroyed));
     }
 
     /// <summary>Moves the enemy next to the tank, as it would drive there (nothing moves by physics here).</summary>

@@ -9,13 +9,7 @@ public class RunProgressTests : SceneTest
     static Checkpoint Reach(int index)
     {
         Game.Player.transform.position += new Vector3(LevelManager.Checkpoints[index].Distance - 40 - PlayerData.currentDistance, 0, 0);
-        for (int i = 0; i < 600; i++)
-        {
-            Program.Run(1f / 60f);
-            var placed = Object.FindObjectsOfType<Checkpoint>().FirstOrDefault(c => !c.Touched);
-            if (placed) return placed;
-        }
-        return null;
+        return RunUntil(() => Object.FindObjectsOfType<Checkpoint>().FirstOrDefault(c => !c.Touched));
     }
 
     static void Pass(Checkpoint checkpoint, Collider2D collider = null)
