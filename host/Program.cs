@@ -564,6 +564,7 @@ public static class Program
         var parts = value == null || !value.GetType().IsValueType || value.GetType().IsPrimitive || value.GetType().IsEnum ? new string[0]
             : value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))
                 .Concat(value.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))).ToArray();
+        if (value is GameObject shown) value = shown.name + (shown.activeSelf ? " (active)" : " (inactive)");
         System.Console.Out.WriteLine(target + ": " + (parts.Length == 0 ? value + "" : string.Join(", ", parts)));
     }
 
@@ -680,8 +681,9 @@ public static class Program
         var gm = GameManager.Instance;
         var screen = ScreenManager.Instance ? ScreenManager.Instance.CurrentScreen : null;
         string report = "[state " + (gm ? gm.state.ToString() : "-") + ", screen " + (screen ? screen.GetType().Name : "-");
+        var hud = ScreenManager.GetScreen<HUDScreen>();
         if (gm && gm.Player && gm.state == GameManager.GameState.GAME)
-            report += (ScreenManager.GetScreen<HUDScreen>().IsVisible ? ", HUD" : "") + ", distance " + PlayerData.currentDistance + ", HP " + gm.Player.HP + (gm.Player.isInTheAir ? ", in the air" : "")
+            report += (hud.IsVisible ? ", HUD" : "") + (hud.boosterTimerParent.activeSelf ? ", boost " + hud.boosterTimerText.text : "") + ", distance " + PlayerData.currentDistance + ", HP " + gm.Player.HP + (gm.Player.isInTheAir ? ", in the air" : "")
                 + ", shells " + UnityEngine.Object.FindObjectsOfType<PlayerTankBullet>().Length
                 + ", enemies " + UnityEngine.Object.FindObjectsOfType<Enemy>().Length
                 + ", checkpoints " + UnityEngine.Object.FindObjectsOfType<Checkpoint>().Length

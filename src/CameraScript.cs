@@ -207,8 +207,8 @@ public class CameraScript : MonoBehaviour {
             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.identity, Time.fixedDeltaTime * 50);
         }
 
-        //switch to camera mode end if we are close to the end of the level
-        if(Utils.Last(LevelManager.Checkpoints).Distance < PlayerData.currentDistance + 5 && PersistentSingleton<PlayerData>.Instance.CurrentLevelCheckpointIndex != LevelManager.Checkpoints.Count - 1) {
+        //switch to camera mode end if we are close to the end of the level, except in endless mode
+        if(Utils.Last(LevelManager.Checkpoints).Distance < PlayerData.currentDistance + 5 && PersistentSingleton<PlayerData>.Instance.CurrentLevelCheckpointIndex != LevelManager.Checkpoints.Count - 1 && PersistentSingleton<GameManager>.Instance.Mode != GameManager.GameMode.ENDLESS) {
             ChangeMode(CameraMode.End);
         }
 

@@ -28,15 +28,15 @@ public class GameManager : PersistentSingleton<GameManager>
     bool playerRevived;
     public bool PlayerRevived
     {
-        get { return true; }
+        get { return playerRevived; }
         set { playerRevived = value; }
     }
     public PowerUpData.PowerUpType? newlyUnlockedPowerup = null;
     public bool DisableHud { get; set; }
     public bool DisableIntelPopups { get; set; }
     public bool DisableSkwarki { get; set; }
-    public bool IsBoosterUnlocked { get { return true; } }
-    public bool IsBoosterActive { get { return true; } }
+    public bool IsBoosterUnlocked { get { return PlayerData.TotalStatistics.intelCollected >= GlobalSettings.BoosterUnlockIntel; } }
+    public bool IsBoosterActive { get { return PlayerData.Instance.PermanentBoostMode || DateTime.Now.Subtract(PlayerData.Instance.LastRewardedAdTime).TotalMinutes < GlobalSettings.BoosterDurationMinutes; } }
     public string BoosterTimer
     {
         get
@@ -313,10 +313,10 @@ public class GameManager : PersistentSingleton<GameManager>
         switch (LevelManager.CurrentLevel)
         {
             // Finishing either Tundra or Industrial unlocks Swamp, and the unlock is saved
-            // straight away.
+            // straight away. RecentlyUnlocked makes the menu play the unlock sequence.
             case Level.Tundra:
             case Level.Industrial:
-                PlayerData.Instance.LevelUnlockStates[Level.Swamp] = UnlockState.Unlocked;
+                PlayerData.Instance.LevelUnlockStates[Level.Swamp] = UnlockState.RecentlyUnlocked;
                 SaveAll();
                 break;
         }
@@ -364,7 +364,7 @@ public class GameManager : PersistentSingleton<GameManager>
             {
                 Analytics.CustomEvent("firstGame", new Dictionary<string, object>
                 {
-                    { "gameTimeMinutes", gameTime * 60 },
+                    { "gameTimeMinutes", gameTime / 60 },
                     { "intelCollected", PlayerData.intelCollected },
                     { "score",  PlayerData.currentDistance },
                     { "traveledDistance",  PlayerData.currentTraveledDistance },
@@ -378,7 +378,7 @@ public class GameManager : PersistentSingleton<GameManager>
 
             Analytics.CustomEvent("gameSummary", new Dictionary<string, object>
             {
-                { "gameTimeMinutes", gameTime * 60 },
+                { "gameTimeMinutes", gameTime / 60 },
                 { "intelCollected", PlayerData.intelCollected },
                 { "score",  PlayerData.currentDistance },
                 { "traveledDistance",  PlayerData.currentTraveledDistance },

@@ -4,9 +4,6 @@ using UnityEngine.UI;
 [RequireComponent(typeof(Button))]
 public class LinkButton : MonoBehaviour {
 
-    /// <summary>
-    /// Serialized but not read by OpenLink; every platform opens the same URL.
-    /// </summary>
     [SerializeField]
     string iOSLinkURL, androidLinkURL;
     Button button;
@@ -21,6 +18,10 @@ public class LinkButton : MonoBehaviour {
 
     void OpenLink()
     {
-        Application.OpenURL("https://www.google.com/search?q=apklover.net");
+#if UNITY_IOS
+        Application.OpenURL(iOSLinkURL);
+#else
+        Application.OpenURL(androidLinkURL);
+#endif
     }
 }

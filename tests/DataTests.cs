@@ -29,7 +29,7 @@ public class DataTests : SceneTest
         Assert.NotSame(before, data);
         Assert.Equal(640, data.TopDistance[level]);
         Assert.Equal(2, data.CheckpointIndex[level]);
-        Assert.Equal(UnlockState.Unlocked, data.LevelUnlockStates[Level.Swamp]);
+        Assert.Equal(UnlockState.RecentlyUnlocked, data.LevelUnlockStates[Level.Swamp]);
         Assert.Equal(30, PlayerData.TotalStatistics.jumpsOnEnemies);
         Assert.True(PlayerData.CompletedAchievements.IsSet(Achievements.AchievementType.Jump));
         Assert.False(PlayerData.CompletedAchievements.IsSet(Achievements.AchievementType.Gunner));

@@ -128,15 +128,13 @@ public class RunCombatTests : SceneTest
     }
 
     [Fact]
-    public void HitsTakeTheTanksHpAndAtZeroTheContinueScreenLeadsOnCancelToGameOverAndTheSummary()
+    public void AHitTakesTheTanksOneHpAndTheContinueScreenLeadsOnCancelToGameOverAndTheSummary()
     {
         PlayerData.TotalStatistics.intelCollected = GlobalSettings.ReviveUnlockIntel;
         StartStoryRun();
         Program.Run(2f);
-        Touch("Body", Create(Type.TANK, 2));
         Assert.Equal(1, Game.Player.HP);
-
-        Touch("Body", Create(Type.TANK, 3));
+        Touch("Body", Create(Type.TANK, 2));
         var next = LevelManager.Checkpoints[1].Distance - PlayerData.currentFloatDistance;
         var offer = Screen<ContinueScreen>();
         Assert.True(offer.IsVisible);
@@ -160,7 +158,7 @@ public class RunCombatTests : SceneTest
         var summary = Screen<SummaryScreen>();
         Assert.True(summary.IsVisible);
         Assert.Equal(PlayerData.currentDistance.ToString(), summary.distanceText.text);
-        Assert.Equal("+2", summary.intelCollectedText.text);
+        Assert.Equal("+1", summary.intelCollectedText.text);
         Assert.Equal("Grunt Tank", summary.nemesisText.text);
         Assert.Empty(EngineHost.Errors);
     }
@@ -170,11 +168,9 @@ public class RunCombatTests : SceneTest
     [InlineData(0, true)]
     public void DeathOffersTheContinueScreenOnlyWithEnoughLifetimeIntelAndItsCountdownEndsTheRun(int intelOverNeed, bool offered)
     {
-        PlayerData.TotalStatistics.intelCollected = GlobalSettings.ReviveUnlockIntel + intelOverNeed - 1;
+        PlayerData.TotalStatistics.intelCollected = GlobalSettings.ReviveUnlockIntel + intelOverNeed;
         StartStoryRun();
-        // The first hit's kill brings one intel more.
         Touch("Body", Create(Type.TANK, 2));
-        Touch("Body", Create(Type.TANK, 3));
         Assert.Equal(offered, Screen<ContinueScreen>().IsVisible);
         Assert.Equal(offered ? GameManager.GameState.GAME : GameManager.GameState.SUMMARY, Game.state);
 
@@ -184,13 +180,30 @@ public class RunCombatTests : SceneTest
         Assert.Empty(EngineHost.Errors);
     }
 
+    [Theory]
+    [InlineData(0, true)]
+    [InlineData(-1, false)]
+    public void TheRunThatReachesTheBoosterUnlockIntelShowsTheAdTutorialAndTheBoostButtons(int intelOverNeed, bool unlocked)
+    {
+        PlayerData.TotalStatistics.intelCollected = (int)GlobalSettings.BoosterUnlockIntel - 1 + intelOverNeed;
+        StartStoryRun();
+        // The kill brings the run's one intel.
+        Touch("Body", Create(Type.TANK, 2));
+        Screen<ContinueScreen>().OnButton_Cancel();
+        Program.Run(8f);
+
+        var notifier = Screen<NotifierScreen>();
+        Assert.Equal(unlocked, notifier.IsVisible && notifier.infoTextReplacer.GetComponent<Text>().text == "Watch an ad to boost your tank.");
+        Assert.Equal(unlocked, Screen<SummaryScreen>().rewardAdButton.activeSelf);
+        Assert.Empty(EngineHost.Errors);
+    }
+
     [Fact]
     public void ARevivalByAdBringsTheTankBackOnceAndItsNextDeathEndsTheRun()
     {
         PlayerData.TotalStatistics.intelCollected = GlobalSettings.ReviveUnlockIntel;
         StartStoryRun();
         Touch("Body", Create(Type.TANK, 2));
-        Touch("Body", Create(Type.TANK, 3));
         Screen<ContinueScreen>().OnButton_Revive();
         Program.Run(2.5f);
         Assert.Equal(1, Game.Player.HP);

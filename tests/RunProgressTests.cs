@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class RunProgressTests : SceneTest
@@ -56,7 +57,7 @@ public class RunProgressTests : SceneTest
     }
 
     [Fact]
-    public void CrossingTheFinishLineEndsTheRunAtTheLevelsLengthUnlocksSwampAndShowsTheSummary()
+    public void CrossingTheFinishLineEndsTheRunAtTheLevelsLengthAndRestartLeadsToTheMenusSwampUnlockSequence()
     {
         StartStoryRun();
         var finish = Reach(LevelManager.Checkpoints.Count - 1);
@@ -64,9 +65,7 @@ public class RunProgressTests : SceneTest
         Pass(finish);
 
         Assert.Equal(GameManager.GameState.ENDGAMESEQUENCE, Game.state);
-        var swamp = PlayerData.Instance.LevelUnlockStates[Level.Swamp];
-        Assert.NotEqual(UnlockState.Locked, swamp);
-        Assert.Equal((int)swamp, PlayerPrefs.GetInt("LevelUnlockState_Swamp"));
+        Assert.Equal((int)UnlockState.RecentlyUnlocked, PlayerPrefs.GetInt("LevelUnlockState_Swamp"));
         Assert.Equal(0, PlayerData.intelCollected);
 
         Program.Run(4f);
@@ -75,6 +74,19 @@ public class RunProgressTests : SceneTest
         Assert.Equal(1000, PlayerData.Instance.TopDistance[Level.Industrial]);
         Assert.True(Screen<SummaryScreen>().IsVisible);
         Assert.Equal("1 000", Screen<SummaryScreen>().distanceText.text);
+
+        Program.Run(10f);
+        Screen<OverlaySubScreen>().OnButton_Restart();
+        Program.Run(5f);
+        var notifier = Screen<NotifierScreen>();
+        Assert.Equal(GameManager.GameState.MENU, Game.state);
+        Assert.Equal(Level.Swamp, LevelManager.CurrentLevel);
+        Assert.True(notifier.IsVisible);
+        Assert.Equal("New level unlocked!", notifier.infoTextReplacer.GetComponent<Text>().text);
+        Assert.Equal(UnlockState.RecentlyUnlocked, PlayerData.Instance.LevelUnlockStates[Level.Swamp]);
+        notifier.ButtonContinue();
+        Program.Run(1f);
+        Assert.Equal(UnlockState.Unlocked, PlayerData.Instance.LevelUnlockStates[Level.Swamp]);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -94,6 +106,27 @@ public class RunProgressTests : SceneTest
         Game.Player.transform.position += new Vector3(5000, 0, 0);
         Program.Run(0.1f);
         Assert.Equal(2f, EnemyManager.Instance.spawnRate);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AnEndlessRunFromTheMenuDrivesPastTheLevelsEndWithEnemiesStillPlacedAhead()
+    {
+        foreach (var type in PlayerData.SeenEnemyTypes.Keys.ToList()) PlayerData.SeenEnemyTypes[type] = 1;
+        Screen<MenuScreen>().OnButton_PlayEndless();
+        Program.Run(0.5f);
+        Assert.Equal(GameManager.GameMode.ENDLESS, Game.Mode);
+
+        for (int i = 0; i < 12; i++)
+        {
+            Game.Player.transform.position += new Vector3(100, 0, 0);
+            Program.Run(1f);
+        }
+        Assert.True(PlayerData.currentDistance > 1100);
+        var ahead = RunUntil(() => Object.FindObjectsOfType<Enemy>().FirstOrDefault(e => e.transform.position.x > Game.Player.transform.position.x));
+        Program.Run(0.5f);
+        // Enemies far from the camera are taken out of play, so one that stays shows the camera still follows.
+        Assert.True(ahead && ahead.gameObject.activeInHierarchy);
         Assert.Empty(EngineHost.Errors);
     }
 

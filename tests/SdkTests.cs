@@ -53,7 +53,7 @@ public class SdkTests : SceneTest
 
         Assert.Equal("Error", ProcessingHeader());
         Assert.False(PlayerData.Instance.PermanentBoostMode);
-        Assert.True(Screen<MenuScreen>().BoostModeButton.activeSelf);
+        Assert.False(Game.IsBoosterActive);
         Assert.Empty(EngineHost.Errors);
     }
 

@@ -72,16 +72,35 @@ public class ServicesTests : SceneTest
     }
 
     [Fact]
-    public void BoostByRewardedAdSetsTheBoosterTime()
+    public void BoostModeIsOffForANewPlayerOnForTheAdsMinutesAndForAPermanentPurchase()
     {
+        var hud = Screen<HUDScreen>();
+        StartStoryRun();
+        Assert.False(hud.boosterTimerParent.activeSelf);
+        Assert.Equal(1, Game.Player.HP);
+        Game.Pause();
+        Screen<PauseScreen>().OnButton_Quit();
+        Program.Run(1f);
+
         Screen<MenuScreen>().OnButton_ShowBoostModeScreen();
         Program.Run(0.5f);
-        var before = DateTime.Now;
-
         Screen<BoostModeScreen>().OnButton_ShowRewardedAd();
         Program.Run(0.1f);
+        StartStoryRun();
+        hud = Screen<HUDScreen>();
+        Assert.True(hud.boosterTimerParent.activeSelf);
+        Assert.Matches("^(10:00|09:5[0-9])$", hud.boosterTimerText.text);
+        Assert.Equal(2, Game.Player.HP);
 
-        Assert.InRange(PlayerData.Instance.LastRewardedAdTime, before, DateTime.Now);
+        PlayerData.Instance.LastRewardedAdTime = DateTime.Now.AddMinutes(-GlobalSettings.BoosterDurationMinutes);
+        Program.Run(0.1f);
+        Assert.False(hud.boosterTimerParent.activeSelf);
+        Assert.Equal(1, Game.Player.HP);
+
+        PlayerData.Instance.ProcessPermanentBoostUnlock();
+        Program.Run(0.1f);
+        Assert.True(hud.boosterTimerParent.activeSelf);
+        Assert.Equal("", hud.boosterTimerText.text);
         Assert.Empty(EngineHost.Errors);
     }
 
