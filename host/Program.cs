@@ -68,9 +68,13 @@ public static class GameScene
     public static void RegisterResources()
     {
         foreach (var sound in Sounds) EngineHost.Register("Sounds/" + sound, new AudioClip { name = sound });
-        EngineHost.Register("Explosion", Prefab("Explosion", typeof(ParticleSystem), typeof(Explosion)));
+        var explosion = Prefab("Explosion", typeof(ParticleSystem), typeof(PolygonCollider2D), typeof(Explosion));
+        explosion.GetComponent<PolygonCollider2D>().isTrigger = true;
+        EngineHost.Register("Explosion", explosion);
         EngineHost.Register("BackGround/chests", Prefab("chests"));
-        EngineHost.Register("BackGround/player_foto_frame", Prefab("player_foto_frame", typeof(SpriteRenderer), typeof(ScorePole)));
+        var scorePole = Prefab("player_foto_frame", typeof(SpriteRenderer), typeof(PolygonCollider2D), typeof(ScorePole));
+        scorePole.GetComponent<PolygonCollider2D>().isTrigger = true;
+        EngineHost.Register("BackGround/player_foto_frame", scorePole);
 
         foreach (var pair in EnemyClasses)
             EngineHost.Register("Enemy/" + EnemyPrefabName(pair.Key), EnemyPrefab(pair.Key.ToString(), pair.Value));
@@ -187,7 +191,9 @@ public static class GameScene
         }
         baseScreen.AutoHideChildren = true;
         screens.OfType<OverlaySubScreen>().First().ignoreAutoHideChildren = true;
-        baseScreen.summaryButton = Child<Button>(baseScreen.gameObject, "summaryButton").gameObject;
+        foreach (var owner in screens.OfType<BaseScreen>()) owner.summaryButton = Child<Button>(owner.gameObject, "summaryButton").gameObject;
+        var notifier = screens.OfType<NotifierScreen>().First();
+        notifier.powerupIcon = Child<Image>(notifier.gameObject, "powerupIcon").gameObject;
         canvas.GetComponent<ScreenManager>().screens = screens.ToArray();
 
         // The camera, the player's tank and the run's managers.
@@ -210,6 +216,8 @@ public static class GameScene
         foreach (var f in typeof(EffectsManager).GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(GameObject)))
             f.SetValue(em, Prefab(f.Name, typeof(ParticleSystem)));
         em.ForceFieldObject.AddComponent<Rigidbody2D>();
+        em.ForceFieldObject.AddComponent<PolygonCollider2D>().isTrigger = true;
+        em.ForceFieldObject.layer = LayerMask.NameToLayer("FORCE_FIELD");
         em.LaserLineRenderer.AddComponent<LaserPart>();
 
         var am = audio.GetComponent<AudioManager>();
@@ -233,7 +241,8 @@ public static class GameScene
         rm.PowerupEndAnimation = PrefabOf<PowerUpEndAnimation>("PowerupEndAnimation");
         foreach (var f in typeof(ResourcesManager).GetFields(BindingFlags.Instance | BindingFlags.Public)
                      .Where(f => f.FieldType == typeof(GameObject) && f.GetValue(rm) == null && f.Name != "explosion"))
-            f.SetValue(rm, Prefab(f.Name == "massEffectProjectile" ? "MSLaser" : f.Name, typeof(Rigidbody2D), typeof(PolygonCollider2D), BulletClass(f.Name)));
+            f.SetValue(rm, f.Name.EndsWith("HintPrefab") ? Prefab(f.Name, typeof(Image))
+                : Prefab(f.Name == "massEffectProjectile" ? "MSLaser" : f.Name, typeof(Rigidbody2D), typeof(PolygonCollider2D), BulletClass(f.Name)));
         Child<ParticleSystem>(rm.enemyBullet, "Trail");
 
         rm.LevelTiles = new List<GameObject> { GroundTilePrefab("GroundTile", true) };
@@ -336,7 +345,7 @@ public static class GameScene
             case "playerBomb": return typeof(DropBomb);
             case "mine": return typeof(EnemyBomb);
             case "enemyMissile": return typeof(EnemyMissile);
-            default: return field.EndsWith("Prefab") ? typeof(ParticleSystem) : typeof(PlayerTankBullet);
+            default: return typeof(PlayerTankBullet);
         }
     }
 
@@ -382,8 +391,9 @@ public static class GameScene
         var balloons = Child<Balloons>(tank, "Balloons");
         balloons.enabled = false;
         balloons.playerTransform = tank.transform;
-        balloons.balloonPrefab = Prefab("Balloon", typeof(Rigidbody2D));
-        tank.AddComponent<PlayerTank>();
+        balloons.balloonPrefab = Prefab("Balloon", typeof(Rigidbody2D), typeof(DistanceJoint2D), typeof(SpriteRenderer), typeof(LineRenderer));
+        balloons.balloonPrefab.GetComponent<LineRenderer>().positionCount = 2; // the string's two ends
+        tank.AddComponent<PlayerTank>().doubleJumpCaterpillar = Child<SkinnedMeshRenderer>(tank, "doubleJumpCaterpillar").transform;
         return tank;
     }
 
@@ -565,6 +575,9 @@ public static class Program
             : value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))
                 .Concat(value.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))).ToArray();
         if (value is GameObject shown) value = shown.name + (shown.activeSelf ? " (active)" : " (inactive)");
+        var text = value is Component ? value.GetType().GetField("text") : null;
+        if (text != null) value = "\"" + text.GetValue(value) + "\"";
+        if (value is IEnumerable items && !(value is string)) value = string.Join(", ", items.Cast<object>());
         System.Console.Out.WriteLine(target + ": " + (parts.Length == 0 ? value + "" : string.Join(", ", parts)));
     }
 

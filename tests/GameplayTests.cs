@@ -46,6 +46,18 @@ public class GameplayTests : SceneTest
         Program.Run(1f);
     }
 
+    /// <summary>Drives on until PowerUpsManager has placed a pickup of the type, and the tank takes it.</summary>
+    static PowerUpPickup TakePickup(Type type)
+    {
+        GlobalSettings.DebugSpawnList.Add(type);
+        // The first pickup lies 80 units on; PowerUpsManager places it once it is 30 units ahead.
+        Game.Player.transform.position += new Vector3(30, 0, 0);
+        var pickup = RunUntil(() => Object.FindObjectOfType<PowerUpPickup>());
+        EngineHost.Send(pickup.gameObject, "OnTriggerEnter2D", Game.Player.GetComponent<Collider2D>());
+        Program.Run(0.1f);
+        return pickup;
+    }
+
     [Fact]
     public void TheMouseFiresAShellAndZJumps()
     {
@@ -111,17 +123,34 @@ public class GameplayTests : SceneTest
     }
 
     [Fact]
+    public void TakenBalloonsHangOnStringsFromTheTankAndPopWhenItRisesTooHigh()
+    {
+        HaveIntel(3000);
+        var player = Landed();
+        TakePickup(Type.BALLOONS);
+        Screen<PowerUpTutorialScreen>().OnButton_Continue();
+        Program.Run(0.1f);
+
+        var balloons = player.GetComponentInChildren<Balloons>().transform;
+        Assert.Equal(3, balloons.childCount);
+        var balloon = balloons.GetChild(0);
+        // The string's end follows the balloon (a frame behind the tank's move).
+        Assert.InRange(Vector2.Distance(balloon.GetComponent<DistanceJoint2D>().anchor + (Vector2)balloon.position, balloon.GetComponent<LineRenderer>().GetPosition(1)), 0f, 0.5f);
+
+        player.transform.position += new Vector3(0, 25, 0);
+        Program.Run(0.1f);
+        Assert.DoesNotContain(Type.BALLOONS, PowerUps.activePowerUps);
+        Assert.Equal(0, balloons.childCount);
+        Assert.Equal(3, Object.FindObjectsOfType<ParticleSystem>().Count(p => p.name.StartsWith("BalloonPopFx")));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void TouchingAPickupAppliesItsPowerUpShowsItOnTheHudAndItEndsAfterItsDuration()
     {
         var player = Landed();
         var data = PlayerData.powerUpsData[Type.DOUBLE_JUMP];
-        GlobalSettings.DebugSpawnList.Add(Type.DOUBLE_JUMP);
-        // The first pickup lies 80 units on; PowerUpsManager places it once it is 30 units ahead.
-        player.transform.position += new Vector3(30, 0, 0);
-        var pickup = RunUntil(() => Object.FindObjectOfType<PowerUpPickup>());
-
-        EngineHost.Send(pickup.gameObject, "OnTriggerEnter2D", player.GetComponent<Collider2D>());
-        Program.Run(0.1f);
+        var pickup = TakePickup(Type.DOUBLE_JUMP);
 
         Assert.False(pickup);
         Assert.Equal(new[] { Type.DOUBLE_JUMP }, PowerUps.activePowerUps);

@@ -199,6 +199,26 @@ public class RunCombatTests : SceneTest
     }
 
     [Fact]
+    public void TheSummaryAnnouncesAPowerUpUnlockedInTheRunAndItsAnimationGoesOn()
+    {
+        PlayerData.TotalStatistics.intelCollected = PlayerData.powerUpsData[PowerUpData.PowerUpType.RAPID_FIRE].levelData[0].RequiredIntel - 1;
+        PlayerData.Instance.IntelTutorialShown = true;
+        StartStoryRun();
+        Shoot(Create(Type.TANK, 5));
+        Program.Run(1f);
+        Touch("Body", Create(Type.TANK, 2));
+        Program.Run(8f);
+
+        var notifier = Screen<NotifierScreen>();
+        Assert.True(notifier.powerupInfoContainer.activeSelf);
+        Assert.Equal("ico_powerup_rapid_fire_1", notifier.powerupIcon.GetComponent<Image>().sprite.name);
+        notifier.ButtonContinue();
+        Program.Run(2f);
+        Assert.True(Screen<SummaryScreen>().AnimationPlayed);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void ARevivalByAdBringsTheTankBackOnceAndItsNextDeathEndsTheRun()
     {
         PlayerData.TotalStatistics.intelCollected = GlobalSettings.ReviveUnlockIntel;

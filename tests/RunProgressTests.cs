@@ -13,9 +13,10 @@ public class RunProgressTests : SceneTest
         return RunUntil(() => Object.FindObjectsOfType<Checkpoint>().FirstOrDefault(c => !c.Touched));
     }
 
-    static void Pass(Checkpoint checkpoint, Collider2D collider = null)
+    /// <summary>The tank (or <paramref name="collider"/>) enters the trigger collider of a checkpoint or sign.</summary>
+    static void Pass(Interactable interactable, Collider2D collider = null)
     {
-        EngineHost.Send(checkpoint.gameObject, "OnTriggerEnter2D", collider ?? Game.Player.GetComponent<Collider2D>());
+        EngineHost.Send(interactable.GetComponent<Collider2D>().gameObject, "OnTriggerEnter2D", collider ?? Game.Player.GetComponent<Collider2D>());
     }
 
     /// <summary>The enemies that come into play in the frames of a drive (those already in play don't count).</summary>
@@ -127,6 +128,24 @@ public class RunProgressTests : SceneTest
         Program.Run(0.5f);
         // Enemies far from the camera are taken out of play, so one that stays shows the camera still follows.
         Assert.True(ahead && ahead.gameObject.activeInHierarchy);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void TheRecordSignStandsAtTheBestDistanceAndPassingItShowsTheNewBestText()
+    {
+        PlayerData.Instance.TopDistance[Level.Industrial] = 120;
+        Game.BackToMenu();
+        Program.Run(1f);
+        StartStoryRun();
+        Game.Player.transform.position += new Vector3(80, 0, 0);
+        var sign = RunUntil(() => Object.FindObjectOfType<ScorePole>());
+        Assert.Equal(PlayerData.startDistance + 120, sign.transform.position.x, 0);
+        Pass(sign);
+
+        var text = Screen<BackgroundPopupScreen>().achievementText;
+        Assert.Equal("New best!", text.text);
+        Assert.True(text.gameObject.activeInHierarchy);
         Assert.Empty(EngineHost.Errors);
     }
 
