@@ -66,13 +66,27 @@ public abstract class SceneTest : GameTest
         return null;
     }
 
-    /// <summary>From the menu through the tutorial's play button into a story run, as a player who has met every enemy type (so no introduction holds the run).</summary>
-    protected static void StartStoryRun()
+    /// <summary>A player who has met every enemy type, so no introduction holds the run.</summary>
+    protected static void MeetEveryEnemyType()
     {
         foreach (var type in PlayerData.SeenEnemyTypes.Keys.ToList()) PlayerData.SeenEnemyTypes[type] = 1;
+    }
+
+    /// <summary>From the menu through the tutorial's play button into a story run, as a player who has met every enemy type.</summary>
+    protected static void StartStoryRun()
+    {
+        MeetEveryEnemyType();
         Screen<MenuScreen>().OnButton_Play();
         Program.Run(0.5f);
         Screen<TutorialScreen>().OnButton_Play();
         Program.Run(0.5f);
+    }
+
+    /// <summary>Pause, and the pause screen's quit back to the menu.</summary>
+    protected static void Quit()
+    {
+        Game.Pause();
+        Screen<PauseScreen>().OnButton_Quit();
+        Program.Run(1f);
     }
 }

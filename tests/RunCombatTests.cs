@@ -49,13 +49,6 @@ public class RunCombatTests : SceneTest
         EngineHost.Send(shell.gameObject, "OnCollisionEnter2D", new Collision2D { collider = enemy.GetComponent<Collider2D>() });
     }
 
-    static void Quit()
-    {
-        Game.Pause();
-        Screen<PauseScreen>().OnButton_Quit();
-        Program.Run(1f);
-    }
-
     [Fact]
     public void EnemiesSpawnAheadAndAShellOrAJumpKillsThemForStatisticsIntelAndStreaks()
     {

@@ -48,9 +48,7 @@ public class RunProgressTests : SceneTest
         Assert.Contains(Object.FindObjectsOfType<WorldSpacePopup>(), p => p.TextMesh.text == "+10");
         Assert.True(checkpoint.TouchedStateObject.activeSelf);
 
-        Game.Pause();
-        Screen<PauseScreen>().OnButton_Quit();
-        Program.Run(1f);
+        Quit();
         StartStoryRun();
         Assert.Equal(1, PlayerData.startCheckpointIndex);
         Assert.Equal(250 - 14, PlayerData.startCheckpointPosition);
@@ -113,7 +111,7 @@ public class RunProgressTests : SceneTest
     [Fact]
     public void AnEndlessRunFromTheMenuDrivesPastTheLevelsEndWithEnemiesStillPlacedAhead()
     {
-        foreach (var type in PlayerData.SeenEnemyTypes.Keys.ToList()) PlayerData.SeenEnemyTypes[type] = 1;
+        MeetEveryEnemyType();
         Screen<MenuScreen>().OnButton_PlayEndless();
         Program.Run(0.5f);
         Assert.Equal(GameManager.GameMode.ENDLESS, Game.Mode);

@@ -78,9 +78,7 @@ public class ServicesTests : SceneTest
         StartStoryRun();
         Assert.False(hud.boosterTimerParent.activeSelf);
         Assert.Equal(1, Game.Player.HP);
-        Game.Pause();
-        Screen<PauseScreen>().OnButton_Quit();
-        Program.Run(1f);
+        Quit();
 
         Screen<MenuScreen>().OnButton_ShowBoostModeScreen();
         Program.Run(0.5f);
