@@ -210,6 +210,8 @@ public static class GameScene
         make("TankInputManager", new[] { typeof(TankInputManager) });
         var ground = make("GroundGenerator", new[] { typeof(GroundGenerator) });
         var enemyManager = make("EnemyManager", new[] { typeof(EnemyManager) }).GetComponent<EnemyManager>();
+        var background = make("Background", new[] { typeof(BackgroundGenerator) }).GetComponent<BackgroundGenerator>();
+        background.detailObjects = Enumerable.Range(0, 2).Select(i => NewChild(background, "DetailLayer" + i).gameObject).ToArray();
 
         // Prefabs that scene fields point at, each a plain object with the game's component for it.
         var em = effects.GetComponent<EffectsManager>();
@@ -239,6 +241,7 @@ public static class GameScene
         rm.IntelParticle = PrefabOf<IntelParticle>("IntelParticle");
         rm.SmashAfterShock = PrefabOf<AfterShock>("SmashAfterShock");
         rm.PowerupEndAnimation = PrefabOf<PowerUpEndAnimation>("PowerupEndAnimation");
+        rm.tankRiders = SheetManager.Dictionaries["TankRidersData"].Values.Select(row => TankRiderPrefab(row[0])).ToList();
         foreach (var f in typeof(ResourcesManager).GetFields(BindingFlags.Instance | BindingFlags.Public)
                      .Where(f => f.FieldType == typeof(GameObject) && f.GetValue(rm) == null && f.Name != "explosion"))
             f.SetValue(rm, f.Name.EndsWith("HintPrefab") ? Prefab(f.Name, typeof(Image))
@@ -269,6 +272,8 @@ public static class GameScene
 
         var hud = screens.OfType<HUDScreen>().First();
         hud.powerupTimers = Enumerable.Range(0, 3).Select(i => Child<Image>(hud.gameObject, "powerupTimer" + i)).ToArray();
+        hud.distanceCounter = Child<OldschoolCounter>(hud.gameObject, "distanceCounter");
+        hud.distanceCounter.rawImages = Enumerable.Range(0, 5).Select(i => Child<RawImage>(hud.distanceCounter.gameObject, "Digit" + i)).ToArray();
         hud.PowerUpIconPrefab = Prefab("PowerUpIcon", typeof(Image), typeof(Animator)).GetComponent<Image>();
         var streakPrefab = Prefab("Streak");
         Child<StreakElement>(streakPrefab, "Label").gameObject.AddComponent<Text>().gameObject.AddComponent<Animator>();
@@ -293,6 +298,23 @@ public static class GameScene
         SetField(scores, "TopTabs", Enumerable.Range(0, 2).Select(i => NewChild(scores, "TopTab" + i)).ToList());
         SetField(scores, "BottomTabs", Enumerable.Range(0, 3).Select(i => NewChild(scores, "BottomTab" + i)).ToList());
         SetField(scores, "lbElementPrefab", PrefabOf<LeaderboardsElement>("LeaderboardsElement"));
+        var progress = screens.OfType<TankProgressScreen>().First();
+        progress.ProjectCardPrefab = PrefabOf<ProjectCard>("ProjectCard");
+        progress.tankProgressPage = Child<TankProgressPage>(progress.gameObject, "tankProgressPage");
+        int slots = SheetManager.Dictionaries["TankTiersData"].Values.Max(row => int.Parse(row[0]));
+        progress.tankProgressPage.PowerupSlots = Enumerable.Range(0, slots).Select(i => NewChild(progress.tankProgressPage, "PowerupSlot" + i)).ToArray();
+        var menu = screens.OfType<MenuScreen>().First();
+        menu.SimplifiedMapPanel = Child<SimplifiedMapPanel>(menu.gameObject, "SimplifiedMapPanel");
+        MapContent(menu.SimplifiedMapPanel, Enum.GetValues(typeof(Level)).Cast<Level>().Max(MapCheckpoints));
+        var summary = screens.OfType<SummaryScreen>().First();
+        summary.MapPanels = Enum.GetValues(typeof(Level)).Cast<Level>().Select(level =>
+        {
+            var panel = Child<MapPanel>(summary.gameObject, "MapPanel" + level);
+            panel.Level = level;
+            MapContent(panel, MapCheckpoints(level));
+            panel.gameObject.SetActive(false); // the summary shows the current level's
+            return panel;
+        }).ToList();
         var options = screens.OfType<OptionsScreen>().First();
         options.contentElements = new List<GameObject> { Child<VideoOptionsContent>(options.gameObject, "VideoOptions").gameObject };
 
@@ -354,6 +376,34 @@ public static class GameScene
         var go = Prefab(name, typeof(T));
         Wire(go, new List<Component>());
         return go.GetComponent<T>();
+    }
+
+    /// <summary>A rider prefab of the given type: its body, welded to the tank when it rides, and the pointer that follows the barrel.</summary>
+    static TankRider TankRiderPrefab(string type)
+    {
+        var rider = Prefab("TankRider_" + type, typeof(Rigidbody2D), typeof(TankRider)).GetComponent<TankRider>();
+        rider.riderType = (TankRider.Type)Enum.Parse(typeof(TankRider.Type), type);
+        rider.mainRigidbody = rider.GetComponent<Rigidbody2D>();
+        rider.targetPointerObject = NewChild(rider, "TargetPointer");
+        return rider;
+    }
+
+    static int MapCheckpoints(Level level)
+    {
+        return SheetManager.Dictionaries["CheckpointData"].Values.Count(row => row[0] == level.ToString());
+    }
+
+    /// <summary>A map's content: a MapCheckpoint for each of the level's checkpoints and a road of dots from each to the next.</summary>
+    static void MapContent(Component map, int checkpoints)
+    {
+        for (int i = 0; i < checkpoints; i++)
+        {
+            Child<MapCheckpoint>(map.gameObject, "MapCheckpoint" + i).CheckpointIndex = i;
+            if (i == checkpoints - 1) break;
+            var road = Child<MapRoad>(map.gameObject, "MapRoad" + i);
+            road.CheckpointIndex = i;
+            for (int dot = 0; dot < 5; dot++) Child<Image>(road.gameObject, "Dot" + dot);
+        }
     }
 
     static GameObject GroundTilePrefab(string name, bool asset)
@@ -535,7 +585,7 @@ public static class Program
                 Run(0.25f);
                 break;
             case "click":
-                Click(words[1]);
+                Click(words[1], words.Length > 2 ? words[2] : null);
                 Run(0.5f);
                 break;
             case "press":
@@ -563,22 +613,28 @@ public static class Program
         }
     }
 
-    /// <summary>Prints a value the game holds, e.g. GameManager.settings, as the engine's inspector shows it.</summary>
+    /// <summary>Prints a value the game holds, e.g. GameManager.settings, as the engine's inspector shows it: one line for each object in play that holds it.</summary>
     static void Show(string target)
     {
         int dot = target.LastIndexOf('.');
-        var type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot), true);
-        var owner = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
+        var type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot)) ?? typeof(GameObject).Assembly.GetTypes().First(t => t.Name == target.Substring(0, dot));
+        var owners = UnityEngine.Object.FindObjectsOfType(type);
         var member = type.GetMember(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).First();
-        var value = member is FieldInfo f ? f.GetValue(owner) : ((PropertyInfo)member).GetValue(owner);
-        var parts = value == null || !value.GetType().IsValueType || value.GetType().IsPrimitive || value.GetType().IsEnum ? new string[0]
-            : value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))
-                .Concat(value.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))).ToArray();
-        if (value is GameObject shown) value = shown.name + (shown.activeSelf ? " (active)" : " (inactive)");
-        var text = value is Component ? value.GetType().GetField("text") : null;
-        if (text != null) value = "\"" + text.GetValue(value) + "\"";
-        if (value is IEnumerable items && !(value is string)) value = string.Join(", ", items.Cast<object>());
-        System.Console.Out.WriteLine(target + ": " + (parts.Length == 0 ? value + "" : string.Join(", ", parts)));
+        if (owners.Length == 0 && !(member is FieldInfo field && field.IsStatic) && !(member is PropertyInfo property && property.GetMethod.IsStatic))
+            System.Console.Out.WriteLine("? nothing in play is a " + type.Name);
+        else foreach (var owner in owners.Length == 0 ? new UnityEngine.Object[] { null } : owners)
+        {
+            var value = member is FieldInfo f ? f.GetValue(owner) : ((PropertyInfo)member).GetValue(owner);
+            var parts = value == null || !value.GetType().IsValueType || value.GetType().IsPrimitive || value.GetType().IsEnum ? new string[0]
+                : value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))
+                    .Concat(value.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Select(x => x.Name + " " + x.GetValue(value))).ToArray();
+            Func<object, object> shown = x => x is GameObject go ? go.name + (go.activeSelf ? " (active)" : " (inactive)") : x;
+            var text = value is Component ? value.GetType().GetField("text") : null;
+            if (text != null) value = "\"" + text.GetValue(value) + "\"";
+            if (value is IEnumerable items && !(value is string)) value = string.Join(", ", items.Cast<object>().Select(shown));
+            value = shown(value);
+            System.Console.Out.WriteLine(target + (owners.Length > 1 ? " (" + owner.name + ")" : "") + ": " + (parts.Length == 0 ? value + "" : string.Join(", ", parts)));
+        }
     }
 
     /// <summary>
@@ -621,7 +677,7 @@ public static class Program
     }
 
     /// <summary>One finger goes down at <paramref name="from"/>, moves to <paramref name="to"/> and lifts.</summary>
-    static void Touch(Vector2 from, Vector2 to)
+    public static void Touch(Vector2 from, Vector2 to)
     {
         EngineHost.Touches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
         Run(FrameTime);
@@ -639,20 +695,22 @@ public static class Program
         return words.Length > index ? float.Parse(words[index], CultureInfo.InvariantCulture) : fallback;
     }
 
-    /// <summary>A click on a screen's button calls the method the scene's button is bound to, e.g. MenuScreen.OnButton_Play; a screen's own buttons can't be clicked while it isn't shown.</summary>
-    static void Click(string target)
+    /// <summary>A click on a screen's button calls the method the scene's button is bound to, e.g. MenuScreen.OnButton_Play, with the number the button passes if it has one; a screen's own buttons can't be clicked while it is hidden, as its canvas group then lets no click through.</summary>
+    static void Click(string target, string number)
     {
         int dot = target.LastIndexOf('.');
         var type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot), true);
         var component = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault()
             ?? ScreenManager.Instance.screens.FirstOrDefault(type.IsInstanceOfType);
-        var method = type.GetMethod(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (component is UIScreen screen && method.Name.StartsWith("OnButton_") && !(screen.IsVisible && screen.gameObject.activeInHierarchy))
+        var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .First(m => m.Name == target.Substring(dot + 1) && (number == null || m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsPrimitive));
+        if (component is UIScreen screen && method.Name.StartsWith("OnButton_") && !(screen.gameObject.activeInHierarchy && screen.GetComponentsInParent<CanvasGroup>().All(g => g.blocksRaycasts)))
         {
             System.Console.Out.WriteLine("? " + type.Name + " is not shown");
             return;
         }
-        var args = method.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray();
+        var args = number != null ? new[] { Convert.ChangeType(number, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) }
+            : method.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray();
         method.Invoke(component, args);
     }
 

@@ -166,6 +166,7 @@ public class GameManager : PersistentSingleton<GameManager>
 
         // Post
         CameraScript.ApplySettings();
+        BackgroundGenerator.ApplySetttings();
     }
 
     void InitializePlayer()

@@ -12,6 +12,16 @@ public class DataTests : SceneTest
         Program.PlayIntro();
     }
 
+    /// <summary>The options screen, and on it the video options page.</summary>
+    static VideoOptionsContent OpenVideoOptions(OptionsScreen options)
+    {
+        options.Show();
+        Program.Run(0.5f);
+        options.ChangeContent(0);
+        Program.Run(0.5f);
+        return Object.FindObjectsOfType<VideoOptionsContent>().Single(v => v.isActiveAndEnabled);
+    }
+
     [Fact]
     public void ProgressSavedBySaveAllComesBackInANewPlayerDataAfterARestart()
     {
@@ -53,11 +63,7 @@ public class DataTests : SceneTest
     {
         Assert.Equal(SettingsData.Default.SerializeData(), Game.settings.SerializeData());
         var options = Screen<OptionsScreen>();
-        options.Show();
-        Program.Run(0.5f);
-        options.ChangeContent(0);
-        Program.Run(0.5f);
-        var video = Object.FindObjectsOfType<VideoOptionsContent>().Single(v => v.isActiveAndEnabled);
+        var video = OpenVideoOptions(options);
         options.bgmSlider.value = 40;
         options.OnSlider_MusicVolume(options.bgmSlider);
         options.ambientSlider.value = 25;
@@ -173,5 +179,33 @@ public class DataTests : SceneTest
         Assert.Equal(7, PlayerData.intelCollected);
         Assert.Equal(7, PlayerData.TotalStatistics.intelCollected);
         Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void AVeteransTankProgressPageCountsEveryPowerUpLevelOfTheTierWithItsCard()
+    {
+        PlayerData.TotalStatistics.intelCollected = 3000;
+        Screen<TankProgressScreen>().Show();
+        Program.Run(0.5f);
+
+        var page = Object.FindObjectsOfType<TankProgressPage>().Single(p => p.IsVisible);
+        Assert.Equal("9/9", page.ProgressText.text);
+        var cards = page.GetComponentsInChildren<ProjectCard>();
+        Assert.Equal(new[] { "Big Bullet", "Double Jump", "Rapid Fire", "Balloons", "Smash", "Force Field", "Bombard", "Multi Barrel", "Dash" }, cards.Select(c => c.NameText.text));
+        Assert.All(cards, c => Assert.True(c.UnlockedParent.activeSelf && !c.LockedParent.activeSelf));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void LowBackgroundQualityHidesTheBackgroundsDetailLayersAndHighShowsThem()
+    {
+        var details = Object.FindObjectOfType<BackgroundGenerator>().detailObjects;
+        Assert.All(details, d => Assert.True(d.activeSelf));
+        var video = OpenVideoOptions(Screen<OptionsScreen>());
+
+        video.OnButton_BackgroundQuality();
+        Assert.All(details, d => Assert.False(d.activeSelf));
+        video.OnButton_BackgroundQuality();
+        Assert.All(details, d => Assert.True(d.activeSelf));
     }
 }

@@ -82,6 +82,17 @@ public abstract class SceneTest : GameTest
         Program.Run(0.5f);
     }
 
+    protected static Enemy Create(EnemyManager.EnemyType type, float dx)
+    {
+        return EnemyManager.Instance.CreateEnemy(type, Game.Player.transform.position + new Vector3(dx, 0, 0), true);
+    }
+
+    /// <summary>The enemy's collider enters one of the tank's trigger children: "Chassis" (its top) or "Body" (its side).</summary>
+    protected static void Touch(string part, Enemy enemy)
+    {
+        EngineHost.Send(Game.Player.transform.Find(part).gameObject, "OnTriggerEnter2D", enemy.GetComponent<Collider2D>());
+    }
+
     /// <summary>Pause, and the pause screen's quit back to the menu.</summary>
     protected static void Quit()
     {

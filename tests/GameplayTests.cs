@@ -303,4 +303,40 @@ public class GameplayTests : SceneTest
         hit();
         Assert.Equal(hp - 1, player.HP);
     }
+
+    [Fact]
+    public void TheHudsDistanceWheelsEachShowTheirDigitOfTheDistance()
+    {
+        Landed();
+        Game.Player.transform.position += new Vector3(480, 0, 0);
+        Program.Run(0.5f);
+
+        var wheels = Screen<HUDScreen>().distanceCounter.rawImages.Select(w => w.uvRect.y).ToArray();
+        int shown = (int)(wheels[0] * 10);
+        Assert.InRange(PlayerData.currentFloatDistance - wheels[0] * 10, 0f, 1f);
+        Assert.Equal(new[] { shown % 10, shown / 10 % 10, shown / 100 % 10, 0, 0 }, wheels.Select(y => (int)(y * 10 + 0.001f) % 10));
+        Assert.True(shown > 400);
+    }
+
+    [Fact]
+    public void TheRiderChosenInCustomizationSitsWeldedOnTheTankAndItsPointerTurnsWithTheBarrel()
+    {
+        PlayerData.Instance.UnlockedRiders[TankRider.Type.PANDA] = 1;
+        var customization = Screen<CustomizationScreen>();
+        customization.Show();
+        Program.Run(0.5f);
+        customization.PreviewTankRider(TankRider.Type.PANDA);
+        customization.SelectTankRider();
+        customization.Hide();
+        Program.Run(0.5f);
+
+        var tank = Landed();
+        var rider = Assert.Single(tank.GetComponentsInChildren<TankRider>());
+        Assert.Equal(TankRider.Type.PANDA, rider.riderType);
+        Assert.Same(tank.riderParentRigidbody, rider.GetComponent<FixedJoint2D>().connectedBody);
+        Program.Touch(new Vector2(1500, 300), new Vector2(1500, 500));
+        Assert.NotEqual(Quaternion.identity, tank.barrels[0].transform.localRotation);
+        Assert.Equal(tank.barrels[0].transform.localRotation, rider.targetPointerObject.localRotation);
+        Assert.Empty(EngineHost.Errors);
+    }
 }

@@ -26,17 +26,6 @@ public class RunCombatTests : SceneTest
         return enemy;
     }
 
-    static Enemy Create(Type type, float dx)
-    {
-        return EnemyManager.Instance.CreateEnemy(type, Game.Player.transform.position + new Vector3(dx, 0, 0), true);
-    }
-
-    /// <summary>The enemy's collider enters one of the tank's trigger children: "Chassis" (its top) or "Body" (its side).</summary>
-    static void Touch(string part, Enemy enemy)
-    {
-        EngineHost.Send(Game.Player.transform.Find(part).gameObject, "OnTriggerEnter2D", enemy.GetComponent<Collider2D>());
-    }
-
     /// <summary>A click on the fire side fires a shell; it then collides with the enemy.</summary>
     static void Shoot(Enemy enemy)
     {

@@ -178,4 +178,32 @@ public class RunProgressTests : SceneTest
         Assert.Equal(GameManager.GameMode.STORY, Game.Mode);
         Assert.Empty(EngineHost.Errors);
     }
+
+    [Fact]
+    public void TheMenuMapShowsTheSavedCheckpointAndTheSummaryMapFillsTheRoadToANewBestBeforeItsCountUp()
+    {
+        PlayerData.Instance.CurrentLevelCheckpointIndex = 2;
+        PlayerData.Instance.TopDistance[Level.Industrial] = 600;
+        Game.BackToMenu();
+        Program.Run(1f);
+        var menuMap = Screen<MenuScreen>().SimplifiedMapPanel;
+        Assert.Equal(new[] { true, true, false, false, false }, menuMap.GetComponentsInChildren<MapCheckpoint>().Select(c => c.UnlockedStateParent.activeSelf));
+        Assert.Equal(new[] { false, false, true, false, false }, menuMap.GetComponentsInChildren<MapCheckpoint>().Select(c => c.CurrentStateParent.activeSelf));
+        Assert.Equal(new[] { 1f, 1f, 0.4f, 0f }, menuMap.GetComponentsInChildren<MultiObjectProgress>().Select(r => r.Progress));
+
+        StartStoryRun();
+        Game.Player.transform.position += new Vector3(700 - PlayerData.currentDistance, 0, 0);
+        Program.Run(0.1f);
+        Touch("Body", Create(EnemyManager.EnemyType.TANK, 2));
+        var summary = RunUntil(() => Screen<SummaryScreen>().IsVisible ? Screen<SummaryScreen>() : null);
+        var road = summary.MapPanels.Single(p => p.gameObject.activeSelf && p.Level == Level.Industrial).GetComponentsInChildren<MultiObjectProgress>()[2];
+        Assert.Equal(0.4f, road.Progress);
+        Assert.False(summary.CanAnimate);
+
+        Program.Run(2f);
+        Assert.Equal((PlayerData.Instance.TopDistance[Level.Industrial] - 500) / 250f, road.Progress, 3);
+        Assert.True(road.Progress > 0.75f);
+        Assert.True(summary.CanAnimate);
+        Assert.Empty(EngineHost.Errors);
+    }
 }
