@@ -754,7 +754,7 @@ public static class Program
         string report = "[state " + (gm ? gm.state.ToString() : "-") + ", screen " + (screen ? screen.GetType().Name : "-");
         var hud = ScreenManager.GetScreen<HUDScreen>();
         if (gm && gm.Player && gm.state == GameManager.GameState.GAME)
-            report += (hud.IsVisible ? ", HUD" : "") + (hud.boosterTimerParent.activeSelf ? ", boost " + hud.boosterTimerText.text : "") + ", distance " + PlayerData.currentDistance + ", HP " + gm.Player.HP + (gm.Player.isInTheAir ? ", in the air" : "")
+            report += (hud.IsVisible ? ", HUD" : "") + (hud.IsVisible && hud.boosterTimerParent.activeSelf ? ", boost " + hud.boosterTimerText.text : "") + ", distance " + PlayerData.currentDistance + ", HP " + gm.Player.HP + (gm.Player.isInTheAir ? ", in the air" : "")
                 + ", shells " + UnityEngine.Object.FindObjectsOfType<PlayerTankBullet>().Length
                 + ", enemies " + UnityEngine.Object.FindObjectsOfType<Enemy>().Length
                 + ", checkpoints " + UnityEngine.Object.FindObjectsOfType<Checkpoint>().Length
