@@ -315,6 +315,7 @@ public static class GameScene
             panel.gameObject.SetActive(false); // the summary shows the current level's
             return panel;
         }).ToList();
+        SetField(screens.OfType<NGPromoScreen>().First(), "contentPrefabs", Enumerable.Range(0, 2).Select(PromoPrefab).ToList());
         var options = screens.OfType<OptionsScreen>().First();
         options.contentElements = new List<GameObject> { Child<VideoOptionsContent>(options.gameObject, "VideoOptions").gameObject };
 
@@ -376,6 +377,14 @@ public static class GameScene
         var go = Prefab(name, typeof(T));
         Wire(go, new List<Component>());
         return go.GetComponent<T>();
+    }
+
+    /// <summary>A promo prefab: three blank screenshots (no art) that its promoShowScreenshot shows in turn.</summary>
+    static GameObject PromoPrefab(int index)
+    {
+        var promo = Prefab("Promo" + index, typeof(promoShowScreenshot));
+        for (int i = 0; i < 3; i++) Child<Image>(promo, "Screenshot" + i);
+        return promo;
     }
 
     /// <summary>A rider prefab of the given type: its body, welded to the tank when it rides, and the pointer that follows the barrel.</summary>

@@ -103,6 +103,31 @@ public class ServicesTests : SceneTest
     }
 
     [Fact]
+    public void EachPromoShowPutsTheNextPromoInPlaceWhoseScreenshotsTakeTurnsAndHidesTheBoostModeScreen()
+    {
+        var promo = Screen<NGPromoScreen>();
+        promo.Show();
+        Program.Run(0.1f);
+        var first = UnityEngine.Object.FindObjectsOfType<promoShowScreenshot>().Single();
+        var parent = first.transform.parent;
+        Assert.Same(promo.transform, parent.parent);
+        var shown = first.transform.Cast<Transform>().Single(t => t.gameObject.activeSelf);
+        Program.Run(1f);
+        Assert.NotSame(shown, first.transform.Cast<Transform>().Single(t => t.gameObject.activeSelf));
+
+        string firstName = first.name;
+        Screen<MenuScreen>().OnButton_ShowBoostModeScreen();
+        Program.Run(0.5f);
+        promo.Show();
+        Program.Run(0.1f);
+        var second = UnityEngine.Object.FindObjectsOfType<promoShowScreenshot>().Single();
+        Assert.Same(parent, second.transform.parent);
+        Assert.NotEqual(firstName, second.name);
+        Assert.False(Screen<BoostModeScreen>().IsVisible);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void RestartFromTheSummaryReloadsTheSceneIntoANewRun()
     {
         StartStoryRun();
