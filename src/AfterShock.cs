@@ -27,9 +27,11 @@ public class AfterShock : MonoBehaviour
 
 		for (int i = 0; i < raycount; i++)
 		{
-            // Points start 3 units ahead and 10 up, spaced 2 apart; a miss gives point zero.
+            // Points start 3 units ahead and 10 up, spaced 2 apart; a ray that misses the ground
+            // gives no point.
             var hit = Physics2D.Raycast(PersistentSingleton<GameManager>.Instance.Player.transform.position + v, Vector2.down, 50, 1 << LayerMask.NameToLayer("GROUND"));
-            shockPoints.Add(hit.point);
+            if (hit.collider != null)
+                shockPoints.Add(hit.point);
 			v.x += 2;
 		}
 

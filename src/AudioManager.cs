@@ -420,7 +420,10 @@ public class AudioManager : PersistentSingleton<AudioManager>
     {
         foreach (var source in Instance.jingleSources)
         {
-            source.Stop();
+            if (source != null)
+            {
+                source.Stop();
+            }
         }
     }
 
@@ -449,9 +452,13 @@ public class AudioManager : PersistentSingleton<AudioManager>
 
         foreach (var source in jingleSources)
         {
-            source.Stop();
+            if (source != null)
+            {
+                source.Stop();
+            }
         }
 
+        jingleSources.Clear();
         playJingleCoroutine = StartCoroutine(PlayJingleCoroutine(clip, delay));
     }
 
@@ -501,6 +508,9 @@ public class AudioManager : PersistentSingleton<AudioManager>
 
         // The music is always set back to full volume, whether the jingle finished or was stopped.
         musicSource.volume = GameManager.Instance.settings.BGMVolume;
+        // A finished jingle's player goes back to the pool's sound effects, which a later jingle
+        // must not stop.
+        jingleSources.Remove(source);
     }
 
     public static AudioSource AttachEngineSound(Transform sourceTransform, string soundName)
@@ -542,6 +552,11 @@ public class AudioManager : PersistentSingleton<AudioManager>
 
             default:
                 source = this.currentAudioSource;
+                if (source == null)
+                {
+                    NextSource();
+                    source = this.currentAudioSource;
+                }
                 break;
         }
         

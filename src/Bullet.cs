@@ -118,7 +118,7 @@ public class Bullet : DestroyableObject {
         } else if (collider.gameObject.layer == LayerMask.NameToLayer("FORCE_FIELD") && PlayerData.powerUpsData[PowerUpData.PowerUpType.FORCE_FIELD].UnlockedLevel >= 0) {
             if (!reflected) {
                 gameObject.layer = LayerMask.NameToLayer("PLAYER_BULLET");
-                gameObject.GetComponent<Rigidbody2D>().velocity = new Vector2(gameObject.GetComponent<Rigidbody2D>().velocity.x * Random.Range(0.8f, 1.5f) * -1, gameObject.GetComponent<Rigidbody2D>().velocity.y * Random.Range(0.8f, 1.5f)) * -1;
+                gameObject.GetComponent<Rigidbody2D>().velocity = new Vector2(gameObject.GetComponent<Rigidbody2D>().velocity.x * Random.Range(0.8f, 1.5f) * -1, gameObject.GetComponent<Rigidbody2D>().velocity.y * Random.Range(0.8f, 1.5f));
                 reflected = true;
             }
         } else if(collider.gameObject.layer != LayerMask.NameToLayer("GUN_BLADE") && 

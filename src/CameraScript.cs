@@ -114,12 +114,13 @@ public class CameraScript : MonoBehaviour {
 				if(smartCamera) {
                     
 					// The ray starts 10 units ahead of the tank and 50 above, so with length 100
-					// it finds ground down to 50 below the tank.
+					// it finds ground down to 50 below the tank. With no ground there, the camera
+					// follows the tank's height.
 					Vector3 rayPoint = new Vector3(targetTransform.position.x + 10, targetTransform.position.y + 50, targetTransform.position.z);
 					RaycastHit2D hit = Physics2D.Raycast(rayPoint, -Vector2.up, 100, (1 << LayerMask.NameToLayer("GROUND")));
 
 					///the distance between ray hit point and player - buffer
-					float distanceYFromGround = Mathf.Clamp(hit.point.y, float.MinValue, (targetTransform.position.y - Mathf.Clamp(tankScript.distanceFromGround - cameraOffset.x/2f, float.MinValue, 18f)));
+					float distanceYFromGround = Mathf.Clamp(hit.collider != null ? hit.point.y : float.MaxValue, float.MinValue, (targetTransform.position.y - Mathf.Clamp(tankScript.distanceFromGround - cameraOffset.x/2f, float.MinValue, 18f)));
 					//the distance between player and the ground - buffer
                     Vector3 smartCameraPos = new Vector3(targetTransform.position.x, distanceYFromGround, targetTransform.position.z);
 
@@ -142,7 +143,11 @@ public class CameraScript : MonoBehaviour {
 					// while the tank is airborne.
 					float distanceY = targetTransform.position.y - Mathf.Clamp(tankScript.distanceFromGround, float.MinValue, 18f);
 					Vector3 normalCameraPos = new Vector3(targetTransform.position.x, distanceY, targetTransform.position.z);
-					pos = Vector3.SmoothDamp(tmp_pos, normalCameraPos, ref smoothDamp, 0.3f);
+					if (currentMode == CameraMode.EnemyIntro) {
+						pos = Vector3.SmoothDamp(tmp_pos, enemyIntroPosition, ref smoothDamp, 0.3f, 100f, Time.unscaledDeltaTime);
+					} else {
+						pos = Vector3.SmoothDamp(tmp_pos, normalCameraPos, ref smoothDamp, 0.3f);
+					}
 
 				}
 			}
@@ -162,10 +167,10 @@ public class CameraScript : MonoBehaviour {
 				cameraComponent.orthographicSize = Mathf.Clamp(cameraSize + (tankScript.distanceFromGround / 6f) , 6, 12);
 			}
 			
-			transform.position = pos + cameraOffset;
-			// originPosition is where shakes are applied, so shaking in FixedUpdate never drifts
-			// the follow position.
-			originPosition = transform.position;
+			// originPosition is the follow position and shakeOffset the shake FixedUpdate puts on
+			// it, so a shake shows in the frame and never drifts the follow position.
+			originPosition = pos + cameraOffset;
+			transform.position = originPosition + shakeOffset;
         }
     }
 
@@ -180,13 +185,13 @@ public class CameraScript : MonoBehaviour {
                 tempPosition.x += shake_direction.x * shake_intensity;
                 tempPosition.y += shake_direction.y * shake_intensity;
 
-                transform.position = tempPosition;
+                shakeOffset = tempPosition - originPosition;
             }
             else
             {
                 // A zero direction gives a random shake with rotation noise; a set direction only
                 // moves the camera along it.
-                transform.position = originPosition + UnityEngine.Random.insideUnitSphere * shake_intensity;
+                shakeOffset = UnityEngine.Random.insideUnitSphere * shake_intensity;
 
                 tempQuaternion = new Quaternion(
                         originRotation.x + UnityEngine.Random.Range(-shake_intensity, shake_intensity) * .2f,
@@ -205,6 +210,7 @@ public class CameraScript : MonoBehaviour {
             // With no shake the rotation eases back to identity; at a 0.02 s step the factor is 1
             // and it snaps back at once.
             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.identity, Time.fixedDeltaTime * 50);
+            shakeOffset = Vector3.zero;
         }
 
         //switch to camera mode end if we are close to the end of the level, except in endless mode
@@ -370,6 +376,7 @@ public class CameraScript : MonoBehaviour {
 
     Quaternion originRotation;
 	Vector3 originPosition;
+	Vector3 shakeOffset;
 	#endregion
 
     #region Camera Movement
@@ -447,18 +454,18 @@ public class CameraScript : MonoBehaviour {
         TransitionImageEffect.enabled = true;
         
         if(inTransition) {
-            // A fade in runs from -1 to 0 at 3 per second, about 0.33 s, then hides the overlay. A
-            // fade out runs up to 1 and leaves the overlay on.
+            // A fade in runs from -1 to 0 at 3 per second of real time, about 0.33 s even while
+            // paused, then hides the overlay. A fade out runs up to 1 and leaves the overlay on.
             TransitionImageEffect.TransitionAmount = -1.0f;
             while(TransitionImageEffect.TransitionAmount < 0.0f) {
-                TransitionImageEffect.TransitionAmount = Mathf.Clamp(TransitionImageEffect.TransitionAmount+Time.deltaTime*3, -1, 0);
+                TransitionImageEffect.TransitionAmount = Mathf.Clamp(TransitionImageEffect.TransitionAmount+Time.unscaledDeltaTime*3, -1, 0);
                 yield return null;
             }
             TransitionImageEffect.enabled = false;
         }
         else {
             while(TransitionImageEffect.TransitionAmount < 1.0f) {
-                TransitionImageEffect.TransitionAmount = Mathf.Clamp(TransitionImageEffect.TransitionAmount+Time.deltaTime*3, 0, 1);
+                TransitionImageEffect.TransitionAmount = Mathf.Clamp(TransitionImageEffect.TransitionAmount+Time.unscaledDeltaTime*3, 0, 1);
                 yield return null;
             }
         }

@@ -307,7 +307,7 @@ public class EnemyManager : Singleton<EnemyManager> {
 					int count = UnityEngine.Random.Range(0, 3) + 3;
 					for (int i = 0; i < count; i++) {
 						spawnEnemyPosition.x += 1;
-						rayHit = Physics2D.Raycast(spawnEnemyPosition, -Vector2.up, 10, 1 << LayerMask.NameToLayer("GROUND"));
+						rayHit = Physics2D.Raycast(spawnEnemyPosition, -Vector2.up, 100, 1 << LayerMask.NameToLayer("GROUND"));
 						spawnEnemyPosition.y = rayHit.point.y + 0.8f;
 						CreateEnemy(enemyToSpawn.EnemyType, spawnEnemyPosition, false);
 					}
@@ -407,9 +407,9 @@ public class EnemyManager : Singleton<EnemyManager> {
 		int randomTauntSkwarkiChance = UnityEngine.Random.Range(0, 100);
 
 		// A taunt has a 15 percent chance per kill and is blocked until the player passes
-		// nextTauntDistance, which grows by 300 per taunt shown.
+		// nextTauntDistance, 300 on from where the last taunt was shown.
 		if (!showedTaunt && randomTauntSkwarkiChance < 15) {
-			nextTauntDistance += 300;
+			nextTauntDistance = PlayerData.currentDistance + 300;
 			showedTaunt = true;
 
 			if (e.enemyType.Equals(EnemyType.HELI) || e.enemyType.Equals(EnemyType.MOVING_HELI) || e.enemyType.Equals(EnemyType.MINER_HELI) || e.enemyType.Equals(EnemyType.HELI_BULDOGER) || e.enemyType.Equals(EnemyType.MINI_TANK)) {

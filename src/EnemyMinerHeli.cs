@@ -13,9 +13,15 @@ public class EnemyMinerHeli : Enemy {
 		mineSpawner = gameObject.transform.Find ("MineSpawner");
 	}
 
+	protected override void OnEnable()
+	{
+		base.OnEnable();
+		activeAtack = false;
+	}
+
 	IEnumerator DropMine() {
-		// Started only once, because activeAtack is never reset. It keeps dropping a mine every 3
-		// s until the heli is destroyed.
+		// Started once per life, because activeAtack is reset only on enable. It keeps dropping a
+		// mine every 3 s until the heli is destroyed.
 		while (! destroyed) {
 			yield return new WaitForSeconds (3);
 			GameObject bomb = GameObject.Instantiate (PersistentSingleton<ResourcesManager>.Instance.mine);

@@ -33,8 +33,10 @@ public class EnemyMoleTank : Enemy {
 		angle = 0;
 		jumpDistance = UnityEngine.Random.Range(7f, 25f);
 		// Picks a random launch. Case 3 is straight up with a 90-degree tilt at double speed.
-		// Gravity, maxAngle and angleStep are never reset, so values from case 2 or 3 carry into
-		// later lives.
+		// Gravity, maxAngle and angleStep start from their defaults in every life.
+		maxAngle = 45;
+		angleStep = 1;
+		gravity = 1;
 		switch (Random.Range (0, 4)) {
 			case 0:
 			force = new Vector2(-200, 600);

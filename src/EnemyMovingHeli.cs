@@ -54,9 +54,8 @@ public class EnemyMovingHeli : Enemy {
 		if (! hitByMassEffect) {
 			time += Time.fixedDeltaTime / 1.5f;
 			pos.x = TankRigidbody.position.x;
-			// Bobs on a 3-second cycle. sin/2 times the range means it dips half the range below
-			// the start height, and the lowest point is not the minimum.
-			pos.y = Mathf.Sin (time * Mathf.PI) / 2 * (maxHeight - minHeight) + minHeight;
+			// Bobs on a 3-second cycle from the start height, its minimum, up to maxHeight and back.
+			pos.y = (1 - Mathf.Cos (time * Mathf.PI)) / 2 * (maxHeight - minHeight) + minHeight;
 			TankRigidbody.MovePosition (pos);
 		}
 	}

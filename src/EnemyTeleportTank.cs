@@ -20,8 +20,8 @@ public class EnemyTeleportTank : Enemy {
 	protected override void OnEnable()
 	{
 		base.OnEnable();
-		// Compounds across reuse: each enable adds a random amount to the previous value.
-		spawnDistanceFromPlayer = 15 + Random.Range(0, spawnDistanceFromPlayer);
+		// Each life gets 15 plus a random amount up to spawnDistanceRandomOffset.
+		spawnDistanceFromPlayer = 15 + Random.Range(0, spawnDistanceRandomOffset);
 		atacked = false;
 	}
 

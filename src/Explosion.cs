@@ -37,6 +37,7 @@ public class Explosion : SimpleDestroy {
 		this.expandSpeed = expandSpeed;
 		this.type = type;
 		this.dontDestroy = dontDestroy;
+		killCount = 0;
 		transform.localScale = Vector3.one * startScale;
 
 		// With the renderer off, the explosion is an invisible damage area.

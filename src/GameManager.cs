@@ -475,6 +475,9 @@ public class GameManager : PersistentSingleton<GameManager>
         ScreenManager.GetScreen<ProcessingScreen>().Hide();
         // Clear current events
         GameManager.Instance.Resume();
+        // The run being left ends here, as it has at the summary, so a restart from the pause
+        // screen doesn't leave the state at GAME, where the reload's StartGame would return.
+        state = GameState.SUMMARY;
         SaveAll();
         // Reload current scene
         Time.timeScale = 1;

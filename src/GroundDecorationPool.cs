@@ -9,11 +9,11 @@ public class GroundDecorationPool : ObjectPool
 
     public GroundDecorationPool(ObjectPoolData poolData, Transform parent) : base(poolData, parent)
     {
+        backgroundElement = poolData.OriginalObject.GetComponent<GroundDecorationElement>();
     }
 
     public GroundDecorationPool(GameObject originalObject, Transform parent, int maxObjects, bool dynamic) : base(originalObject, parent, maxObjects, dynamic)
     {
-        // Only this constructor sets the element, so SpawnDecoration needs pools built this way.
         backgroundElement = originalObject.GetComponent<GroundDecorationElement>();
     }
 

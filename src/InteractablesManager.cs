@@ -82,13 +82,14 @@ public class InteractablesManager : Singleton<InteractablesManager>
         RaycastHit2D hit = Physics2D.Raycast(rayPos, -Vector2.up, 100, 1 << LayerMask.NameToLayer("GROUND"));
         position = hit.point;
         angle = Utils.AngleBetween(Vector2.up, hit.normal);
+        bool firstHit = hit.collider != null;
 
         rayPos = new Vector3(distance + PlayerData.startDistance + 0.5f, CameraScript.Instance.transform.position.y + 50f); // 25 (up) + 25 (down)
-        // Success is judged by a second ray 0.5 units further along x. Position and angle still
-        // come from the first ray.
+        // Success needs both rays, the second 0.5 units further along x, to hit. Position and
+        // angle come from the first ray.
         hit = Physics2D.Raycast(rayPos, -Vector2.up, 100, 1 << LayerMask.NameToLayer("GROUND"));
 
-        if (hit.collider != null)
+        if (firstHit && hit.collider != null)
             return true;
 
         return false;

@@ -936,6 +936,7 @@ public class PlayerTank : DestroyableObject {
             }
 
             yield return new WaitForFixedUpdate();
+            timer -= Time.fixedDeltaTime;
         }
 
         StartCoroutine(DisableDash(0f));

@@ -18,7 +18,7 @@ public class PoisonImageEffect : MonoBehaviour
 
     private void OnRenderImage(RenderTexture src, RenderTexture dst)
     {
-        if (actualStrength > 0)
+        if (actualStrength > 0 && EffectMaterial != null)
         {
             if (previousStrength != actualStrength)
             {
@@ -30,6 +30,11 @@ public class PoisonImageEffect : MonoBehaviour
 
                 Graphics.Blit(src, dst, EffectMaterial);
             }
+        }
+        else
+        {
+            // Without the effect the image is copied as it is.
+            Graphics.Blit(src, dst);
         }
    
     }

@@ -120,8 +120,8 @@ public class TankInputManager : InputManager {
     public override void ProcessTouchInput(Touch touch)
     {
         // The screen splits in half by x: the left half drives the LEFT side, the right half the
-        // RIGHT side.
-        if (touch.position.x < Screen.width / 2)
+        // RIGHT side. A tracked finger stays with its side wherever it moves.
+        if (touch.fingerId == this.touchIDLeft || (touch.fingerId != this.touchIDRight && touch.position.x < Screen.width / 2))
         {
             side = TankInputManager.Side.LEFT;
 
@@ -173,9 +173,8 @@ public class TankInputManager : InputManager {
                 }
             }
 
-            // Only Ended frees the finger; a Canceled touch leaves touchIDLeft set, which blocks
-            // new left touches.
-            if (touch.phase.Equals(TouchPhase.Ended) && this.touchIDLeft == touch.fingerId)
+            // Ended or Canceled frees the finger.
+            if ((touch.phase.Equals(TouchPhase.Ended) || touch.phase.Equals(TouchPhase.Canceled)) && this.touchIDLeft == touch.fingerId)
             {
                 this.touchIDLeft = -1;
                 leftFlick = false;
@@ -233,7 +232,7 @@ public class TankInputManager : InputManager {
                 }
             }
 
-            if (touch.phase.Equals(TouchPhase.Ended) && this.touchIDRight == touch.fingerId)
+            if ((touch.phase.Equals(TouchPhase.Ended) || touch.phase.Equals(TouchPhase.Canceled)) && this.touchIDRight == touch.fingerId)
             {
                 this.touchIDRight = -1;
                 rightFlick = false;

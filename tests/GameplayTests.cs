@@ -123,6 +123,70 @@ public class GameplayTests : SceneTest
     }
 
     [Fact]
+    public void AFingerKeepsItsHalfUntilItLiftsOrIsCanceledAndTheNextLeftTouchJumps()
+    {
+        var player = Landed();
+        float left = UnityEngine.Screen.width * 0.25f, right = UnityEngine.Screen.width * 0.75f;
+        System.Action<TouchPhase, float> touch = (phase, x) =>
+        {
+            EngineHost.Touches(new Touch { fingerId = 0, position = new Vector2(x, 300), phase = phase });
+            Program.Run(1f / 60f);
+        };
+        System.Action jumpsOnLeftTouch = () =>
+        {
+            Program.Run(1f);
+            Assert.False(player.isInTheAir);
+            touch(TouchPhase.Began, left);
+            Assert.True(player.isInTheAir);
+        };
+
+        // A jump whose finger slides over to the fire side before it lifts.
+        jumpsOnLeftTouch();
+        touch(TouchPhase.Moved, right);
+        touch(TouchPhase.Ended, right);
+        Assert.Empty(Shells);
+        jumpsOnLeftTouch();
+        touch(TouchPhase.Canceled, left);
+        jumpsOnLeftTouch();
+    }
+
+    [Fact]
+    public void ADashAtAnEnemyItNeverReachesEndsAfterASecondWithGravityBack()
+    {
+        HaveIntel(3000);
+        var player = Landed();
+        var body = player.GetComponent<Rigidbody2D>();
+        float gravity = body.gravityScale;
+        PowerUps.ApplyPowerUp(Type.DASH, 0, true);
+        Create(EnemyManager.EnemyType.TANK, 10);
+        Program.Run(0.2f);
+        player.ApplyDash();
+        Program.Run(0.5f);
+        Assert.True(player.isDashing);
+        Assert.Equal(0f, body.gravityScale);
+        Program.Run(1f);
+        Assert.False(player.isDashing);
+        Assert.Equal(gravity, body.gravityScale);
+    }
+
+    [Fact]
+    public void TheSmartCameraFollowsTheTankOverNoGroundAndAShakeMovesIt()
+    {
+        var player = Landed();
+        var camera = CameraScript.Instance;
+        camera.smartCamera = true;
+        // Sixty units up, the camera's ray finds no ground below the tank.
+        player.transform.position += new Vector3(0, 60, 0);
+        Program.Run(2f);
+        Assert.True(camera.transform.position.y > player.transform.position.y - 20);
+
+        float y = camera.transform.position.y;
+        CameraScript.Shake(Vector2.up, 0.01f, 1f);
+        Program.Run(0.05f);
+        Assert.True(camera.transform.position.y > y + 0.5f);
+    }
+
+    [Fact]
     public void TakenBalloonsHangOnStringsFromTheTankAndPopWhenItRisesTooHigh()
     {
         HaveIntel(3000);
@@ -290,6 +354,13 @@ public class GameplayTests : SceneTest
         float hp = player.HP;
         System.Action hit = () => EngineHost.Send(ProjectileManager.Spawn<GameObject>(BulletType.EnemyDefault, player.transform.position, Quaternion.identity),
             "OnTriggerEnter2D", player.GetComponent<Collider2D>());
+
+        // A shell flying at the tank meets the field and turns back, as the player's.
+        var shell = ProjectileManager.Spawn<GameObject>(BulletType.EnemyDefault, player.transform.position + Vector3.right * 3, Quaternion.identity);
+        shell.GetComponent<Rigidbody2D>().velocity = new Vector2(-10, 0);
+        EngineHost.Send(shell, "OnTriggerEnter2D", player.forceFieldParentObject.GetComponentInChildren<Collider2D>());
+        Assert.True(shell.GetComponent<Rigidbody2D>().velocity.x > 0);
+        Assert.Equal(LayerMask.NameToLayer("PLAYER_BULLET"), shell.layer);
 
         hit();
         Assert.True(player.ForceField);

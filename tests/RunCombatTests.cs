@@ -82,6 +82,37 @@ public class RunCombatTests : SceneTest
     }
 
     [Fact]
+    public void AnEnemyTakenAgainFromThePoolStartsItsNewLifeAfresh()
+    {
+        StartStoryRun();
+        Random.InitState(1);
+        for (int life = 0; life < 8; life++)
+        {
+            // A mole tank tilts up and launches; only its two highest launches fall at double gravity.
+            var body = Create(Type.MOLE_TANK, 5).GetComponent<Rigidbody2D>();
+            float before = body.velocity.y;
+            Program.Run(1f);
+            Assert.Equal(body.velocity.y - before > 160 ? 2f : 1f, body.gravityScale);
+            // A teleport tank calls its tank in from 15 to 16 units before the player.
+            var teleport = (EnemyTeleportTank)Create(Type.TELEPORT_TANK, 40);
+            Assert.InRange(teleport.spawnDistanceFromPlayer, 15f, 16f);
+            body.gameObject.SetActive(false);
+            teleport.gameObject.SetActive(false);
+        }
+
+        // A miner helicopter that reaches the tank drops a mine every 3 s, in a later life too.
+        for (int life = 0; life < 4; life++)
+        {
+            var heli = Create(Type.MINER_HELI, 5);
+            var mines = Object.FindObjectsOfType<EnemyBomb>();
+            Program.Run(3.2f);
+            Assert.Contains(Object.FindObjectsOfType<EnemyBomb>(), mine => !mines.Contains(mine));
+            heli.gameObject.SetActive(false);
+        }
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void AKillChainAwardsEachTierOnceAGapOverASecondStartsAFreshOneAndOneShellsKillsAddUp()
     {
         StartStoryRun();
@@ -250,6 +281,8 @@ public class RunCombatTests : SceneTest
         Assert.Equal(0f, Time.timeScale);
 
         Program.Run(1f);
+        // The camera has panned to the enemy while the game stood still.
+        Assert.InRange(CameraScript.Instance.transform.position.x - intro.highlightImage.transform.position.x, -0.5f, 0.5f);
         intro.OnButton_Continue();
         Program.Run(0.5f);
         Assert.False(intro.IsVisible);

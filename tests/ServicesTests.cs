@@ -128,7 +128,7 @@ public class ServicesTests : SceneTest
     }
 
     [Fact]
-    public void RestartFromTheSummaryReloadsTheSceneIntoANewRun()
+    public void RestartFromTheSummaryOrThePauseScreenReloadsTheSceneIntoANewRun()
     {
         StartStoryRun();
         var keep = new UnityEngine.Object[] { Game, PersistentSingleton<UnityAdsManager>.Instance, AudioManager.Instance, PlayerData.Instance };
@@ -146,6 +146,12 @@ public class ServicesTests : SceneTest
         Assert.Equal(keep, new UnityEngine.Object[] { Game, PersistentSingleton<UnityAdsManager>.Instance, AudioManager.Instance, PlayerData.Instance });
         Assert.Single(UnityEngine.Object.FindObjectsOfType<GameManager>());
         Assert.Single(UnityEngine.Object.FindObjectsOfType<UnityAdsManager>());
+
+        Game.Pause();
+        Game.RestartGame();
+        Program.Run(1f);
+        Assert.Equal(GameManager.GameState.GAME, Game.state);
+        Assert.True(Screen<HUDScreen>().gameObject.activeSelf);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -163,7 +169,7 @@ public class ServicesTests : SceneTest
     }
 
     [Fact]
-    public void AudioPlaysANamedSoundAndACollectionAtTheEffectsVolume()
+    public void AudioPlaysEffectsAtTheEffectsVolumeAndNoLaterJingleOrDestroyedOwnerLosesThem()
     {
         var options = Screen<OptionsScreen>();
         options.sfxSlider.value = 40;
@@ -179,6 +185,23 @@ public class ServicesTests : SceneTest
             Assert.True(source.isPlaying);
             Assert.Equal(0.4f, source.volume, 4);
         }
+
+        // Effects go round the pool after a jingle, its player too; the next jingle cuts none of them.
+        AudioManager.PlayJingle("game_summary");
+        Program.Run(1f / 60f);
+        var effects = new[] { "checkpoint_reached", "explosion_ground", "kill_streak_bonus", "land_on_ground", "new_highscore",
+            "player_death", "powerup_timeout", "shoot_std_shell", "show_hint", "std_jump", "ui_change_page", "unlock_powerup" };
+        foreach (var effect in effects) AudioManager.PlaySound(effect);
+        AudioManager.PlayJingle("game_new");
+        Assert.All(sources.Where(s => effects.Contains(s.clip.name)), s => Assert.True(s.isPlaying, s.clip.name));
+
+        // Effects attached to a thing take the pool's players in turn; once it is destroyed with them,
+        // the next effect gets a new player.
+        var thing = new GameObject("thing");
+        for (int i = 0; i < AudioManager.Instance.maxAudioSourceCount; i++) AudioManager.AttachSound(thing.transform, "ui_btn_press");
+        UnityEngine.Object.Destroy(thing);
+        Program.Run(1f / 60f);
+        Assert.True(AudioManager.AttachSound(Game.Player.transform, "ui_btn_press"));
         Assert.Empty(EngineHost.Errors);
     }
 
