@@ -402,13 +402,12 @@ public static class GameScene
         return SheetManager.Dictionaries["CheckpointData"].Values.Count(row => row[0] == level.ToString());
     }
 
-    /// <summary>A map's content: a MapCheckpoint for each of the level's checkpoints and a road of dots from each to the next.</summary>
+    /// <summary>A map's content: a MapCheckpoint for each of the level's checkpoints and a road of dots from each on (the last one's to the endless stretch).</summary>
     static void MapContent(Component map, int checkpoints)
     {
         for (int i = 0; i < checkpoints; i++)
         {
             Child<MapCheckpoint>(map.gameObject, "MapCheckpoint" + i).CheckpointIndex = i;
-            if (i == checkpoints - 1) break;
             var road = Child<MapRoad>(map.gameObject, "MapRoad" + i);
             road.CheckpointIndex = i;
             for (int dot = 0; dot < 5; dot++) Child<Image>(road.gameObject, "Dot" + dot);

@@ -100,10 +100,11 @@ public class MapPanel : MonoBehaviour
         yield return new WaitForSeconds(1f);
 		for (int i = PlayerData.startCheckpointIndex; i <= PersistentSingleton<PlayerData>.Instance.CurrentLevelCheckpointIndex; i++)
 		{
-			if (i >= mapRoads.Count || i >= mapCheckpoints.Count)
+			if (i >= mapRoads.Count || i >= mapCheckpoints.Count || mapRoads[i].CheckpointIndex + 1 >= LevelManager.Checkpoints.Count)
 			{
 				Debug.Log("MapPanel: Checkpoint Index out of range or last checkpoint reached");
-				// Running out of roads jumps the map straight to its final state.
+				// Running out of roads, or reaching the road past the last checkpoint, which has no end
+				// distance, jumps the map straight to its final state.
 				SetProgress(mapCheckpoints.Count - 1, PersistentSingleton<PlayerData>.Instance.TopDistance[LevelManager.CurrentLevel]);
 				break;
 			}

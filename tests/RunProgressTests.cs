@@ -189,7 +189,7 @@ public class RunProgressTests : SceneTest
         var menuMap = Screen<MenuScreen>().SimplifiedMapPanel;
         Assert.Equal(new[] { true, true, false, false, false }, menuMap.GetComponentsInChildren<MapCheckpoint>().Select(c => c.UnlockedStateParent.activeSelf));
         Assert.Equal(new[] { false, false, true, false, false }, menuMap.GetComponentsInChildren<MapCheckpoint>().Select(c => c.CurrentStateParent.activeSelf));
-        Assert.Equal(new[] { 1f, 1f, 0.4f, 0f }, menuMap.GetComponentsInChildren<MultiObjectProgress>().Select(r => r.Progress));
+        Assert.Equal(new[] { 1f, 1f, 0.4f, 0f, 0f }, menuMap.GetComponentsInChildren<MultiObjectProgress>().Select(r => r.Progress));
 
         StartStoryRun();
         Game.Player.transform.position += new Vector3(700 - PlayerData.currentDistance, 0, 0);
@@ -203,6 +203,24 @@ public class RunProgressTests : SceneTest
         Program.Run(2f);
         Assert.Equal((PlayerData.Instance.TopDistance[Level.Industrial] - 500) / 250f, road.Progress, 3);
         Assert.True(road.Progress > 0.75f);
+        Assert.True(summary.CanAnimate);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ANewBestFromTheLastCheckpointPutsTheSummaryMapInItsFinalStateAndLetsTheCountUpGoOn()
+    {
+        PlayerData.Instance.CurrentLevelCheckpointIndex = LevelManager.Checkpoints.Count - 1;
+        PlayerData.Instance.TopDistance[Level.Industrial] = 1000;
+        StartStoryRun();
+        Game.Player.transform.position += new Vector3(100, 0, 0);
+        Program.Run(0.1f);
+        Touch("Body", Create(EnemyManager.EnemyType.TANK, 2));
+        var summary = RunUntil(() => Screen<SummaryScreen>().IsVisible ? Screen<SummaryScreen>() : null);
+
+        Program.Run(2f);
+        var last = summary.MapPanels.Single(p => p.gameObject.activeSelf).GetComponentsInChildren<MapCheckpoint>().Last();
+        Assert.True(last.CurrentStateParent.activeSelf);
         Assert.True(summary.CanAnimate);
         Assert.Empty(EngineHost.Errors);
     }
