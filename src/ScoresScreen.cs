@@ -46,6 +46,7 @@ public class ScoresScreen : UIScreen
     private GameObject PreviousHighlightBottom;
 
     private bool isLoadingLeaderboards;
+    private Coroutine leaderboardsBuild;
     private GooglePlayGames.BasicApi.LeaderboardCollection selectedCollection;
     private Level selectedLevel;
     private List<LeaderboardsElement> lbList;
@@ -112,6 +113,10 @@ public class ScoresScreen : UIScreen
     {
         lbContainer.SetActive(true);
 
+        // A build still waiting on profile images holds the previous level's or collection's
+        // scores, so it is stopped; one cut off by hiding the screen is let go too.
+        if (isLoadingLeaderboards) StopCoroutine(leaderboardsBuild);
+        isLoadingLeaderboards = false;
         ClearLeaderboards();
 
         if(Social.localUser.authenticated)
@@ -253,7 +258,7 @@ public class ScoresScreen : UIScreen
 
     void OnScoresRecieved()
     {
-        StartCoroutine(CreateLeaderboards());
+        leaderboardsBuild = StartCoroutine(CreateLeaderboards());
         // One-shot handler: each request gets exactly one list build.
         SocialManager.ScoresRecieved -= OnScoresRecieved;
     }

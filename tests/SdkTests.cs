@@ -29,6 +29,20 @@ public class SdkTests : SceneTest
     }
 
     [Fact]
+    public void ALevelTabChosenWhileTheListWaitsOnPicturesShowsOnlyThatLevelsScores()
+    {
+        SocialManager.Instance.SubmitScore(Level.Industrial, 500);
+        ScreenManager.ShowScreen<ScoresScreen>();
+        Program.Run(0.2f);
+
+        Screen<ScoresScreen>().SetLevel((int)Level.Tundra);
+        Program.Run(1f);
+        Assert.Empty(Rows());
+        Assert.True(Screen<ScoresScreen>().transform.Find("NoScoresParent").gameObject.activeSelf);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void UnpaidBoostPurchaseShowsTheStoreError()
     {
         Screen<MenuScreen>().OnButton_ShowBoostModeScreen();
