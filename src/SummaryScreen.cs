@@ -124,8 +124,8 @@ public class SummaryScreen : UIScreen
                 && PersistentSingleton<PlayerData>.Instance.LastRateReminderTime.Add(TimeSpan.FromMinutes(GlobalSettings.AppRaterInterval)) < DateTime.Now;
 
             // Input is blocked until the animation ends, because every queued popup waits on the
-            // notifier.
-            if (showAdTutorial || showIntelTutorial || showAppRater)
+            // notifier. Outside a run OnShown plays no animation, so nothing is blocked there.
+            if ((showAdTutorial || showIntelTutorial || showAppRater) && PersistentSingleton<GameManager>.Instance.state == GameManager.GameState.SUMMARY)
             {
                 ScreenManager.GetScreen<OverlaySubScreen>().ShowClickBlocker();
             }

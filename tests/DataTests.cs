@@ -157,6 +157,19 @@ public class DataTests : SceneTest
     }
 
     [Fact]
+    public void TheSummaryOpenedFromTheMenuWhenTheAppRaterIsDueLeavesNoClickBlockerUp()
+    {
+        PlayerData.TotalStatistics.gamesPlayed = GlobalSettings.GamesBeforeFirstRater + 1;
+        Screen<SummaryScreen>().Show();
+        Program.Run(2f);
+
+        Assert.True(Screen<SummaryScreen>().IsVisible);
+        Assert.False(Screen<OverlaySubScreen>().clickBlocker.activeInHierarchy);
+        Assert.Equal(GameManager.GameState.MENU, Game.state);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void ReplaceTextFlagsAMissingKeySoTauntsLoadUpToTheFirstGap()
     {
         bool valid;
