@@ -49,6 +49,7 @@ public class ContinueScreen : UIScreen
 
         timer = countdownDuration;
         timerStart = Time.realtimeSinceStartup;
+        reviveTriggered = false;
 
         // The game is slowed, not stopped, behind the prompt; input stays locked until cancel
         // unlocks it.
