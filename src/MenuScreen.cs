@@ -54,6 +54,7 @@ public class MenuScreen : UIScreen
     /// Whether a new level was unlocked.
     /// </summary>
     private bool newLevelUnlocked;
+    private bool started;
 
     /// <summary>
     /// Both info panels start hidden; SetLevelInfo turns them on again when the shown level needs
@@ -66,8 +67,9 @@ public class MenuScreen : UIScreen
     }
 
     /// <summary>
-    /// Looks for the first level marked RecentlyUnlocked and stores it for Start. The lookup must
-    /// run before SetLevelInfo so the click blocker stays up for the unlock sequence.
+    /// Looks for the first level marked RecentlyUnlocked and stores it for Start, or changes to it
+    /// at once when Start has already run. The lookup must run before SetLevelInfo so the click
+    /// blocker stays up for the unlock sequence.
     /// </summary>
     public override void Show()
     {
@@ -100,6 +102,10 @@ public class MenuScreen : UIScreen
         // off.
         BoostModeButton.SetActive(!PlayerData.Instance.PermanentBoostMode && GameManager.Instance.IsBoosterUnlocked);
         base.Show();
+        if (newLevelUnlocked && started)
+        {
+            ChangeLevel(newLevel);
+        }
     }
 
     /// <summary>
@@ -108,6 +114,7 @@ public class MenuScreen : UIScreen
     /// </summary>
     private void Start()
     {
+        started = true;
         if (newLevelUnlocked)
         {
             ChangeLevel(newLevel);
