@@ -318,6 +318,7 @@ public static class GameScene
         SetField(screens.OfType<NGPromoScreen>().First(), "contentPrefabs", Enumerable.Range(0, 2).Select(PromoPrefab).ToList());
         var options = screens.OfType<OptionsScreen>().First();
         options.contentElements = new List<GameObject> { Child<VideoOptionsContent>(options.gameObject, "VideoOptions").gameObject };
+        options.DisableOnAndroid = new List<GameObject> { NewChild(options, "NotOnAndroid").gameObject };
 
         var scene = built.SelectMany(g => g.GetComponentsInChildren<Component>(true)).ToList();
         foreach (var go in built) Wire(go, scene);

@@ -28,11 +28,12 @@ public class OptionsScreen : UIScreen
             content.SetActive(false);
         }
 
-        // Every object in this list is turned off whatever the platform.
+#if UNITY_ANDROID
         foreach (GameObject os in DisableOnAndroid)
         {
             os.SetActive(false);
         }
+#endif
     }
 
     public override void Show()

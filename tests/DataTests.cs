@@ -86,6 +86,15 @@ public class DataTests : SceneTest
     }
 
     [Fact]
+    public void TheOptionsScreenKeepsItsObjectsForOtherPlatformsThanAndroidHere()
+    {
+        var options = Screen<OptionsScreen>();
+        options.Show();
+        Program.Run(0.5f);
+        Assert.True(options.DisableOnAndroid.Single().activeInHierarchy);
+    }
+
+    [Fact]
     public void ResetProgressClearsProgressButKeepsTheLaunchCount()
     {
         var level = LevelManager.CurrentLevel;
