@@ -83,7 +83,7 @@ public class ScreenManager : Singleton<ScreenManager>
         // request.
         var screen = Instance.screens.FirstOrDefault(s => s is T);
         // When no screen matches, the result is null.
-        return (T)Convert.ChangeType(screen, typeof(T));
+        return (T)screen;
     }
 
 
