@@ -60,9 +60,10 @@ public class MultiObjectProgress : MonoBehaviour
                 {
                     if (reverseDirection)
                     {
-                        // In reverse, progress is mirrored and images from value upward are lit,
-                        // so the bar fills from the last image.
-                        images[i].color = i >= value ? white : dark;
+                        // In reverse, progress is mirrored and images from value + 0.001 upward
+                        // are lit (the mirror of the lower bound), so the bar fills from the last
+                        // image and, as forward, none is lit at progress 0.
+                        images[i].color = i >= value + 0.001f ? white : dark;
                     }
                     else
                     {
