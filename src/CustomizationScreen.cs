@@ -110,6 +110,7 @@ public class CustomizationScreen : UIScreen
             infoPages[pageIterator].SetPage(tankRiderType);
             infoPages[pageIterator].gameObject.SetActive(true);
             currentSelection = tankRiderType;
+            isSomethingSelected = true;
         }
     }
 
