@@ -78,6 +78,7 @@ public class PowerupsScreen : UIScreen
             infoPages[pageIterator].gameObject.SetActive(true);
 
             currentSelection = powerupType;
+            isSomethingSelected = true;
         }
     }
 
