@@ -88,11 +88,13 @@ public class SocialManager : PersistentSingleton<SocialManager>
 	{
 		Debug.Log("Trying to log in.");
 
-        // An already signed-in user raises Initialized at once, and Authenticate below still runs
-        // and raises it again, so handlers can fire twice.
+        // An already signed-in user raises Initialized at once and is not signed in again, so
+        // handlers fire once.
         if (Social.localUser.authenticated)
         {
+            PersistentSingleton<PlayerData>.Instance.SocialStatus = SocialStatus.LoggedIn;
             OnInitialized(true);
+            return;
         }   
 
 		// The platform has to be initialized and activated before Social.localUser refers to the
