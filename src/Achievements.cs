@@ -139,10 +139,13 @@ public class Achievements : PersistentSingleton<Achievements>
                 val += PlayerData.TotalStatistics.killedEnemiesTypes[EnemyManager.EnemyType.MINER_HELI];
                 break;
             case AchievementType.DestroyTanks:
-                // Tank kills are derived as all kills minus helicopter kills; since the helicopter
-                // value is clamped to its own target, this can count helicopters past that target
-                // as tanks.
-                val = PlayerData.TotalStatistics.killedEnemies - GetAchievementCurrentValue(AchievementType.DestroyHelis);
+                // Tank kills are derived as all kills minus every helicopter kill, not the
+                // helicopter value clamped to its own target.
+                val = PlayerData.TotalStatistics.killedEnemies;
+                val -= PlayerData.TotalStatistics.killedEnemiesTypes[EnemyManager.EnemyType.HELI];
+                val -= PlayerData.TotalStatistics.killedEnemiesTypes[EnemyManager.EnemyType.HELI_BULDOGER];
+                val -= PlayerData.TotalStatistics.killedEnemiesTypes[EnemyManager.EnemyType.MOVING_HELI];
+                val -= PlayerData.TotalStatistics.killedEnemiesTypes[EnemyManager.EnemyType.MINER_HELI];
                 break;
             case AchievementType.Jump:
                 val = PlayerData.TotalStatistics.jumpsOnEnemies;
