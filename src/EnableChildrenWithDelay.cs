@@ -40,7 +40,7 @@ public class EnableChildrenWithDelay : MonoBehaviour {
         // During quit, child objects may already be torn down, so they are not touched.
         if (!isApplicationQuitting)
         {
-            StopCoroutine(EnableOneByOne());
+            StopAllCoroutines();
             DisableAllChildren();
         }
     }
