@@ -19,8 +19,9 @@ public class EnableChildrenWithDelay : MonoBehaviour {
     {
         rectTransform = GetComponent<RectTransform>();
         DisableAllChildren();
-        // Start runs after the first OnEnable, so the coroutine is asked to start twice, and the
-        // isCoroutineRunning guard makes the second start exit.
+        // Start runs after the first OnEnable, so the reveal OnEnable began is stopped before the
+        // reveal starts again, and only one runs.
+        StopAllCoroutines();
         StartCoroutine(EnableOneByOne());
     }
 
