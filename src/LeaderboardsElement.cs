@@ -18,8 +18,9 @@ public class LeaderboardsElement : MonoBehaviour
 
         if (texture != null)
         {
-            // The sprite is owned by this element and released in OnDestroy; without a texture the
-            // previous sprite stays.
+            // The sprite is owned by this element and released in OnDestroy, or here when a new
+            // one replaces it; without a texture the previous sprite stays.
+            if (createdSprite != null) Destroy(createdSprite);
             createdSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             picture.sprite = createdSprite;
             Debug.LogError("Loaded Texture: " + texture.width + "x" + texture.height);
