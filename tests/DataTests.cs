@@ -86,7 +86,7 @@ public class DataTests : SceneTest
     }
 
     [Fact]
-    public void TheOptionsScreenKeepsItsObjectsForOtherPlatformsThanAndroidHere()
+    public void OffAndroidTheOptionsScreenKeepsTheObjectsItHidesOnAndroid()
     {
         var options = Screen<OptionsScreen>();
         options.Show();
