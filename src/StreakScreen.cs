@@ -26,7 +26,7 @@ public class StreakScreen : UIScreen
             var pos = PersistentSingleton<GameManager>.Instance.Player.transform.position;
             pos.y += offsetY;
             // Parented to this screen's parent, so streaks are not hidden along with this screen.
-            var newGo = ((GameObject)Instantiate(streak, pos, Quaternion.Euler(Vector3.zero), transform.parent));
+            var newGo = Instantiate(streak, pos, Quaternion.Euler(Vector3.zero), transform.parent);
             newGo.GetComponentInChildren<UnityEngine.UI.Text>().text = message;
             newGo.GetComponentInChildren<Animator>().SetTrigger("ShowStreak");
             lastStreakTime = Time.time;
