@@ -38,7 +38,7 @@ public class TransitionManager : PersistentSingleton<TransitionManager>
 
         yield return new WaitForSeconds (delay);
 
-        fadeObjects.Add (Instantiate (go) as GameObject);
+        fadeObjects.Add (Instantiate (go));
 
         // Alpha is first set to 1 on the colour; the visible fade then comes from the canvas
         // renderer alpha, which CrossFadeAlpha animates.
