@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
@@ -288,14 +287,14 @@ public class MenuScreen : UIScreen
         NumberFormatInfo nf = (NumberFormatInfo)CultureInfo.InvariantCulture.NumberFormat.Clone();
 
         LevelNameText.text = GameDataManager.Instance.Levels[level].Name;
-        LevelScoreText.text = PlayerData.Instance.TopDistance[level].ToString("#,0", (IFormatProvider)nf);
+        LevelScoreText.text = PlayerData.Instance.TopDistance[level].ToString("#,0", nf);
 
         // Progress is the top distance as a percentage of the last checkpoint's distance, clamped
         // to 0 to 100. For example, 1500 out of 3000 gives "50%".
         float levelProgress = PlayerData.Instance.TopDistance[level] / (float)GameDataManager.Instance.Levels[level].Checkpoints.Last().Distance * 100.0f;
         levelProgress = Mathf.Clamp(levelProgress, 0.0f, 100.0f);
 
-        LevelProgressText.text = levelProgress.ToString("#,0", (IFormatProvider)nf) + "%";
+        LevelProgressText.text = levelProgress.ToString("#,0", nf) + "%";
 
         var isPlayable = GameDataManager.Instance.Levels[level].Playable;
         LevelComingSoonParent.SetActive(!isPlayable);
