@@ -70,8 +70,7 @@ public class MapPanel : MonoBehaviour
 				{
 					var distanceStart = LevelManager.Checkpoints[mapRoad.CheckpointIndex].Distance;
 					var distanceEnd = LevelManager.Checkpoints[mapRoad.CheckpointIndex + 1].Distance;
-					var distanceCurrent = distance;
-					mapRoad.SetProgress((distanceCurrent - distanceStart) / (float)(distanceEnd - distanceStart));
+					mapRoad.SetProgress((distance - distanceStart) / (float)(distanceEnd - distanceStart));
 					CenterScrollRect(mapRoad.CheckpointIndex);
 				}
 			}
