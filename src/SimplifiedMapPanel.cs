@@ -66,11 +66,10 @@ public class SimplifiedMapPanel : MonoBehaviour
                 {
                     int start = checkpoints[road.CheckpointIndex].Distance;
                     int end = checkpoints[road.CheckpointIndex + 1].Distance;
-                    int cur = distance;
 
                     // Example: start 100, end 300, distance 200 gives 0.5; distances outside the
                     // range give values below 0 or above 1, and equal distances divide by zero.
-                    road.SetProgress((float)(cur - start) / (float)(end - start));
+                    road.SetProgress((float)(distance - start) / (float)(end - start));
                 }
             }
             else
