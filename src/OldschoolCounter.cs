@@ -10,13 +10,13 @@ public class OldschoolCounter : MonoBehaviour
 
     private void Awake()
     {
-        GetRekt();
+        CacheUvRects();
     }
 
     /// <summary>
     /// Caches each image's starting UV rect so that UpdateRect changes only the y offset.
     /// </summary>
-    private void GetRekt()
+    private void CacheUvRects()
     {
         uvRects = new Rect[rawImages.Length];
         for (int i = 0; i < rawImages.Length; i++)
@@ -32,8 +32,8 @@ public class OldschoolCounter : MonoBehaviour
     /// </summary>
     private void UpdateRect()
     {
-        float psol = 0;
-        float reszta = 0;
+        float lowerDigitFraction = 0;
+        float lowerWheelRemainder = 0;
 
         for (int i = 0; i < rawImages.Length; i++)
         {
@@ -41,17 +41,17 @@ public class OldschoolCounter : MonoBehaviour
             {
                 uvRects[i].y = count / Mathf.Pow(10, i + 1);
             }
-            else if (psol > 0.9f && psol < 1f)
+            else if (lowerDigitFraction > 0.9f && lowerDigitFraction < 1f)
             {
-                reszta = uvRects[i - 1].y % 1;
-                uvRects[i].y = (int)(count / Mathf.Pow(10, i + 1) * 10) / 10f + (reszta - 0.9f);
+                lowerWheelRemainder = uvRects[i - 1].y % 1;
+                uvRects[i].y = (int)(count / Mathf.Pow(10, i + 1) * 10) / 10f + (lowerWheelRemainder - 0.9f);
             }
             else
             {
                 uvRects[i].y = (int)(count / Mathf.Pow(10, i + 1) * 10) / 10f;
             }
 
-            psol = (count / Mathf.Pow(10, i + 1)) % 1;
+            lowerDigitFraction = (count / Mathf.Pow(10, i + 1)) % 1;
 
             // The rect is assigned only when y changes, which avoids rebuilding the image every
             // tick.
