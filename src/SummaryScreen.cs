@@ -159,7 +159,7 @@ public class SummaryScreen : UIScreen
 
         var notifierScreen = ScreenManager.GetScreen<NotifierScreen>();
         float t = 0;
-        int distanceTillNextPowerUp = 0;
+        int intelTillNextPowerUp = 0;
         for (var i = 0; i < powerupUnlockList.Count; i++)
         {
             UpdateUnlock(i);
@@ -174,10 +174,10 @@ public class SummaryScreen : UIScreen
                 powerupProgressSlider.value = Mathf.SmoothStep(powerupUnlockList[i].startProgress, powerupUnlockList[i].currentProgress, t * powerupUnlockList.Count - i);
                 // The counter falls from intel left at the start of the run to intel left at its
                 // end.
-                distanceTillNextPowerUp = (int)Mathf.SmoothStep(
+                intelTillNextPowerUp = (int)Mathf.SmoothStep(
                     powerupUnlockList[i].unlockValue - powerupUnlockList[i].startValue,
                     powerupUnlockList[i].unlockValue - powerupUnlockList[i].endValue, t * powerupUnlockList.Count - i);
-                nextPowerupStatusText.SetInsertValues(new[] { distanceTillNextPowerUp.ToString() });
+                nextPowerupStatusText.SetInsertValues(new[] { intelTillNextPowerUp.ToString() });
             }
 
             // Every entry before the last is a power-up passed in this run, so its next level is
@@ -263,11 +263,11 @@ public class SummaryScreen : UIScreen
         if (powerupUnlockList.Count > 0)
         {
             // Intel still needed for the first entry, measured from the total before this run.
-            int level = powerupUnlockList[0].unlockValue - (PlayerData.TotalStatistics.intelCollected - PlayerData.intelCollected);
+            int intelLeft = powerupUnlockList[0].unlockValue - (PlayerData.TotalStatistics.intelCollected - PlayerData.intelCollected);
             nextPowerupNameText.text = powerupUnlockList[0].powerup.name;
             if (powerupUnlockList[0].powerupLevel > 0)
                 nextPowerupNameText.text += " " + (powerupUnlockList[0].powerupLevel + 1);
-            nextPowerupStatusText.SetInsertValues(new[] { level.ToString() });
+            nextPowerupStatusText.SetInsertValues(new[] { intelLeft.ToString() });
             nextPowerupImage.sprite = PersistentSingleton<ResourcesManager>.Instance.powerUpsSprites[powerupUnlockList[0].powerup.levelData[powerupUnlockList[0].powerupLevel].IconName];
             powerupProgressSlider.value = powerupUnlockList[0].startProgress;
         }
@@ -279,11 +279,11 @@ public class SummaryScreen : UIScreen
         if (powerupUnlockList.Count > 0)
         {
             // Remaining intel for entry i once the run's intel is counted.
-            int level = powerupUnlockList[i].unlockValue - powerupUnlockList[i].endValue;
+            int intelLeft = powerupUnlockList[i].unlockValue - powerupUnlockList[i].endValue;
             nextPowerupNameText.text = powerupUnlockList[i].powerup.name;
             if (powerupUnlockList[i].powerupLevel > 0)
                 nextPowerupNameText.text += " " + (powerupUnlockList[i].powerupLevel + 1);
-            nextPowerupStatusText.SetInsertValues(new[] { level.ToString() });
+            nextPowerupStatusText.SetInsertValues(new[] { intelLeft.ToString() });
             nextPowerupImage.sprite = PersistentSingleton<ResourcesManager>.Instance.powerUpsSprites[powerupUnlockList[i].powerup.levelData[powerupUnlockList[i].powerupLevel].IconName];
             powerupProgressSlider.value = powerupUnlockList[i].startProgress;
         }
