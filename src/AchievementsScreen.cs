@@ -64,7 +64,7 @@ public class AchievementsScreen : UIScreen
     public void GenerateIcons()
     {
         var medalIndex = 0;
-        var grandPrixCompleted = true;
+        var grandPrizeCompleted = true;
         
         if (medals != null)
             foreach (GameObject medal in medals)
@@ -94,8 +94,8 @@ public class AchievementsScreen : UIScreen
             newIcon.SetAchievement(medalSprites[medalIndex], PlayerData.CompletedAchievements.IsSet(m));
             // Stays true only while every medal so far is complete; the first incomplete one
             // latches it false.
-            if(grandPrixCompleted)
-                grandPrixCompleted = PlayerData.CompletedAchievements.IsSet(m);
+            if(grandPrizeCompleted)
+                grandPrizeCompleted = PlayerData.CompletedAchievements.IsSet(m);
 
             // The first icon is selected so the detail panel never shows stale text.
             if (medalIndex == 0)
@@ -108,6 +108,6 @@ public class AchievementsScreen : UIScreen
         }
 
         // With no shown types the flag stays true and the grand prize is shown.
-        GrandPrizeAchievementObject.SetActive(grandPrixCompleted);
+        GrandPrizeAchievementObject.SetActive(grandPrizeCompleted);
     }
 }
