@@ -38,8 +38,8 @@ public class ContinueScreen : UIScreen
         // past the last checkpoint it is hidden.
         if (PersistentSingleton<PlayerData>.Instance.CurrentLevelCheckpointIndex + 1 < LevelManager.Checkpoints.Count)
         {
-            var dis = LevelManager.Checkpoints[PersistentSingleton<PlayerData>.Instance.CurrentLevelCheckpointIndex + 1].Distance;
-            ReviveInfoText.SetInsertValues(new string[] { (dis - PlayerData.currentFloatDistance).ToString("0") });
+            var nextCheckpointDistance = LevelManager.Checkpoints[PersistentSingleton<PlayerData>.Instance.CurrentLevelCheckpointIndex + 1].Distance;
+            ReviveInfoText.SetInsertValues(new string[] { (nextCheckpointDistance - PlayerData.currentFloatDistance).ToString("0") });
             ReviveInfoText.gameObject.SetActive(true);
         }
         else
