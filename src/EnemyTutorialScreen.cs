@@ -55,18 +55,18 @@ public class EnemyTutorialScreen : UIScreen
 
     public void SetEnemyLayer(Transform enemyTransform, string layerName, int order)
     {
-        RenderAs2D[] myRenderers = enemyTransform.GetComponentsInChildren<RenderAs2D>();
-        foreach (RenderAs2D myR in myRenderers)
+        RenderAs2D[] renderers = enemyTransform.GetComponentsInChildren<RenderAs2D>();
+        foreach (RenderAs2D enemyRenderer in renderers)
         {
-            myR.sortingLayerName = layerName;
+            enemyRenderer.sortingLayerName = layerName;
 
             // Order is taken from Z first, then the offset is added and Z-ordering switched off so
             // the offset sticks.
-            myR.orderFormZ = true;
-            myR.UpdateRenderOrder();
-            myR.sortingOrder += order;
-            myR.orderFormZ = false;
-            myR.UpdateRenderOrder();
+            enemyRenderer.orderFormZ = true;
+            enemyRenderer.UpdateRenderOrder();
+            enemyRenderer.sortingOrder += order;
+            enemyRenderer.orderFormZ = false;
+            enemyRenderer.UpdateRenderOrder();
         }
     }
 
