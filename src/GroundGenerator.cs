@@ -45,7 +45,7 @@ public class GroundGenerator : Singleton<GroundGenerator> {
 	private Texture topTexture;
 	private Texture groundTexture;
 	private int lastTopDistance;
-	private GameObject tempObject;
+	private GameObject newPhotoFrame;
 	private HashSet<int> spawnedScorePoles;
 	
 	private IScore[] scores;
@@ -247,11 +247,11 @@ public class GroundGenerator : Singleton<GroundGenerator> {
 				if (cameraTransform.position.x - tilesQueue.Peek().transform.position.x >= MAX_DISTANCE_FROM_CAMERA) {
 					// Two tiles are removed at once, but the only check is a count above 1, so a
 					// queue of two ends up empty.
-					GameObject tmp = tilesQueue.Dequeue();
-					tmp.SetActive(false);
-					tmp = tilesQueue.Dequeue();
-					tmp.SetActive(false);
-					tmp = null;
+					GameObject oldTile = tilesQueue.Dequeue();
+					oldTile.SetActive(false);
+					oldTile = tilesQueue.Dequeue();
+					oldTile.SetActive(false);
+					oldTile = null;
 				}
 			}
 			CreateTile(newestTile);
@@ -345,8 +345,8 @@ public class GroundGenerator : Singleton<GroundGenerator> {
 	}
 
 	private GameObject CreatePhotoFrame(int score, string userID = "") {
-		tempObject = Instantiate(photoFrame);
-		ScorePole scorePole = tempObject.GetComponentInChildren<ScorePole>();
+		newPhotoFrame = Instantiate(photoFrame);
+		ScorePole scorePole = newPhotoFrame.GetComponentInChildren<ScorePole>();
 		scorePole.userId = userID;
 		// The score distance becomes world x by shifting for the start checkpoint and start
 		// distance. The ray begins 50 above the camera.
@@ -354,24 +354,24 @@ public class GroundGenerator : Singleton<GroundGenerator> {
 				CameraScript.Instance.transform.position.y + MAX_DISTANCE_FROM_CAMERA), -Vector2.up, 100,
 			(1 << LayerMask.NameToLayer("GROUND")));
 		
-		tempObject.transform.position = hit.point;
-		tempObject.transform.rotation = Quaternion.Euler(0,0, Utils.AngleBetween(Vector2.up, hit.normal));
-		tempObject.transform.parent = transform;
+		newPhotoFrame.transform.position = hit.point;
+		newPhotoFrame.transform.rotation = Quaternion.Euler(0,0, Utils.AngleBetween(Vector2.up, hit.normal));
+		newPhotoFrame.transform.parent = transform;
 		scorePole.Initialize();
-		return tempObject;
+		return newPhotoFrame;
 	}
 
 	/// <summary>
 	/// Calculates reactangle that contains all the colliders in game object
 	/// </summary>
 	private Bounds CalculateBounds(GameObject obj) {
-		Bounds r = ((PolygonCollider2D) obj.GetComponentInChildren<PolygonCollider2D>()).bounds;
+		Bounds bounds = obj.GetComponentInChildren<PolygonCollider2D>().bounds;
 
 		foreach (var collider in newestTile.GetComponentsInChildren<PolygonCollider2D>()) {
-			r.Encapsulate(collider.bounds);
+			bounds.Encapsulate(collider.bounds);
 		}
 
-		return r;
+		return bounds;
 	}
 
 	private void ChangeTextures(GameObject go) {
@@ -390,13 +390,13 @@ public class GroundGenerator : Singleton<GroundGenerator> {
 	/// Spawn ScorePole with a record if the um distance in queue crossed the topScore value
 	/// </summary>
 	public void CheckRecord() {
-		var list = tilesQueue.ToArray();
-		for (int i = 0; i < list.Length; i++) {
+		var tiles = tilesQueue.ToArray();
+		for (int i = 0; i < tiles.Length; i++) {
 
 			// Finds the tile whose horizontal span, measured from the start distance, contains the
 			// best distance.
-			if (list[i].transform.position.x + tileSize.size.x/2f - PlayerData.startDistance > lastTopDistance) {
-				if (list[i].transform.position.x - tileSize.size.x/2f - PlayerData.startDistance <= lastTopDistance) {
+			if (tiles[i].transform.position.x + tileSize.size.x/2f - PlayerData.startDistance > lastTopDistance) {
+				if (tiles[i].transform.position.x - tileSize.size.x/2f - PlayerData.startDistance <= lastTopDistance) {
 					// this method takes 'score' without calculating distance from origin so we must do that here
 					CreatePhotoFrame(PersistentSingleton<PlayerData>.Instance.TopDistance[LevelManager.CurrentLevel]);
 					break;
