@@ -67,9 +67,9 @@ public class CameraScript : MonoBehaviour {
 
         postProcessingBehaviour = GetComponent<PostProcessingBehaviour>();
 
-		// tmp_pos is the SmoothDamp start point; seeding it at the tank keeps the first frame from
+		// previousPos is the SmoothDamp start point; seeding it at the tank keeps the first frame from
 		// sweeping in from the origin.
-		tmp_pos = new Vector3( targetTransform.position.x, targetTransform.position.y, targetTransform.position.z );
+		previousPos = new Vector3( targetTransform.position.x, targetTransform.position.y, targetTransform.position.z );
 
 		isRGBAHalfSupported = SystemInfo.SupportsTextureFormat(TextureFormat.RGBAHalf);
 
@@ -132,10 +132,10 @@ public class CameraScript : MonoBehaviour {
                     else if (currentMode == CameraMode.EnemyIntro) {
                         // Unscaled time with a 100 speed cap lets the pan to the enemy run while
                         // time scale is zero.
-                        pos = Vector3.SmoothDamp(tmp_pos, enemyIntroPosition, ref smoothDamp, 0.3f, 100f ,Time.unscaledDeltaTime);
+                        pos = Vector3.SmoothDamp(previousPos, enemyIntroPosition, ref smoothDamp, 0.3f, 100f ,Time.unscaledDeltaTime);
 
                     } else {
-						pos = Vector3.SmoothDamp(tmp_pos, smartCameraPos, ref smoothDamp, 0.3f); 
+						pos = Vector3.SmoothDamp(previousPos, smartCameraPos, ref smoothDamp, 0.3f); 
 					}
 					
 				} else {
@@ -144,9 +144,9 @@ public class CameraScript : MonoBehaviour {
 					float distanceY = targetTransform.position.y - Mathf.Clamp(tankScript.distanceFromGround, float.MinValue, 18f);
 					Vector3 normalCameraPos = new Vector3(targetTransform.position.x, distanceY, targetTransform.position.z);
 					if (currentMode == CameraMode.EnemyIntro) {
-						pos = Vector3.SmoothDamp(tmp_pos, enemyIntroPosition, ref smoothDamp, 0.3f, 100f, Time.unscaledDeltaTime);
+						pos = Vector3.SmoothDamp(previousPos, enemyIntroPosition, ref smoothDamp, 0.3f, 100f, Time.unscaledDeltaTime);
 					} else {
-						pos = Vector3.SmoothDamp(tmp_pos, normalCameraPos, ref smoothDamp, 0.3f);
+						pos = Vector3.SmoothDamp(previousPos, normalCameraPos, ref smoothDamp, 0.3f);
 					}
 
 				}
@@ -155,7 +155,7 @@ public class CameraScript : MonoBehaviour {
 
 			// z is forced to -10 so the camera always sits in front of the 2D scene.
 			pos.z = -10;
-			tmp_pos = pos;
+			previousPos = pos;
 			
 			//zoom in/out depending on distance between the tank and the ground
 			if( currentMode == CameraMode.Entrance ) {
@@ -193,12 +193,12 @@ public class CameraScript : MonoBehaviour {
                 // moves the camera along it.
                 shakeOffset = UnityEngine.Random.insideUnitSphere * shake_intensity;
 
-                tempQuaternion = new Quaternion(
+                shakeRotation = new Quaternion(
                         originRotation.x + UnityEngine.Random.Range(-shake_intensity, shake_intensity) * .2f,
                         originRotation.y + UnityEngine.Random.Range(-shake_intensity, shake_intensity) * .2f,
                         originRotation.z + UnityEngine.Random.Range(-shake_intensity, shake_intensity) * .2f,
                         originRotation.w + UnityEngine.Random.Range(-shake_intensity, shake_intensity) * .2f);
-                transform.rotation = tempQuaternion;
+                transform.rotation = shakeRotation;
             }
 
             // Intensity falls by shake_decay each fixed step, so the number of shake steps is
@@ -424,7 +424,7 @@ public class CameraScript : MonoBehaviour {
 
 	private Vector3 pos;
 	private Vector3 smoothDamp;
-	private Vector3 tmp_pos;
+	private Vector3 previousPos;
 
     #region Transition
     
@@ -476,7 +476,7 @@ public class CameraScript : MonoBehaviour {
 
     #region Helpers
     
-    Quaternion tempQuaternion;
+    Quaternion shakeRotation;
     
     public void DisablePostProcess() {
         // Each call flips the enabled state rather than only turning it off.
