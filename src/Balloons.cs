@@ -37,7 +37,7 @@ public class Balloons : MonoBehaviour
 
     void Create()
     {
-        int decoy = 0;
+        int sortingOffset = 0;
 
         foreach (Transform child in transform)
         {
@@ -61,19 +61,19 @@ public class Balloons : MonoBehaviour
             Vector2 pos = new Vector2((playerTransform.position.x + x), (playerTransform.position.y + y));
             var newBalloon = Instantiate(balloonPrefab, pos, playerTransform.rotation, transform);
             balloons.Add(newBalloon);
-            var rj = newBalloon.GetComponent<DistanceJoint2D>();
+            var joint = newBalloon.GetComponent<DistanceJoint2D>();
             // Joint anchor and sprite size use the same factor, so the string meets the balloon.
-            rj.anchor *= s;
-            rj.connectedAnchor = new Vector2(x, 0);
-            rj.connectedBody = playerTransform.GetComponent<Rigidbody2D>();
+            joint.anchor *= s;
+            joint.connectedAnchor = new Vector2(x, 0);
+            joint.connectedBody = playerTransform.GetComponent<Rigidbody2D>();
             var r = newBalloon.GetComponent<SpriteRenderer>();
             // Each later balloon draws one order lower, with its string one below that.
-            r.sortingOrder -= decoy;
+            r.sortingOrder -= sortingOffset;
 
             var l = newBalloon.GetComponent<LineRenderer>();
             l.sortingLayerName = newBalloon.GetComponent<SpriteRenderer>().sortingLayerName;
             l.sortingOrder = newBalloon.GetComponent<SpriteRenderer>().sortingOrder - 1;
-            decoy++;
+            sortingOffset++;
 
             newBalloon.GetComponent<SpriteRenderer>().color = Random.ColorHSV(0, 1, 0, 0.3f, 0.5f, 1);
             newBalloon.transform.localScale *= s;
@@ -97,10 +97,10 @@ public class Balloons : MonoBehaviour
     {
         if (!isApplicationQuitting)
         {
-            foreach (var balloon in transform)
+            foreach (Transform balloon in transform)
             {
-                Instantiate(PersistentSingleton<EffectsManager>.Instance.BalloonPopFx, ((Transform)balloon).position, ((Transform)balloon).rotation);
-                Destroy(((Transform)balloon).gameObject);
+                Instantiate(PersistentSingleton<EffectsManager>.Instance.BalloonPopFx, balloon.position, balloon.rotation);
+                Destroy(balloon.gameObject);
             }
 
             AudioManager.PlaySound(playerTransform.position, "powerup_balloons_pop", false);
@@ -130,11 +130,11 @@ public class Balloons : MonoBehaviour
             var line = item.GetComponent<LineRenderer>();
             // The string runs from the anchor on the player to the anchor on the balloon, updated
             // every frame.
-            var axis = item.GetComponent<DistanceJoint2D>().connectedAnchor + new Vector2(playerTransform.position.x, playerTransform.position.y);
-            var baloonAxis = item.GetComponent<DistanceJoint2D>().anchor + new Vector2(item.transform.position.x, item.transform.position.y);
+            var playerAnchor = item.GetComponent<DistanceJoint2D>().connectedAnchor + new Vector2(playerTransform.position.x, playerTransform.position.y);
+            var balloonAnchor = item.GetComponent<DistanceJoint2D>().anchor + new Vector2(item.transform.position.x, item.transform.position.y);
 
-            line.SetPosition(0, axis);
-            line.SetPosition(1, baloonAxis);
+            line.SetPosition(0, playerAnchor);
+            line.SetPosition(1, balloonAnchor);
         }
     }
 }
