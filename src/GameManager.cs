@@ -490,7 +490,7 @@ public class GameManager : PersistentSingleton<GameManager>
         Debug.Log("Loading level...");
     }
 
-    void OnGameRestarted(Scene arg0, LoadSceneMode arg1)
+    void OnGameRestarted(Scene scene, LoadSceneMode loadSceneMode)
     {
         TransitionManager.Instance.FadeIn();
         InitializePlayer();
@@ -505,7 +505,7 @@ public class GameManager : PersistentSingleton<GameManager>
         Debug.Log("Level loaded!");
     }
 
-    void OnBackToMenu(Scene arg0, LoadSceneMode arg1)
+    void OnBackToMenu(Scene scene, LoadSceneMode loadSceneMode)
     {
         SaveAll();
 
