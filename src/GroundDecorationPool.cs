@@ -5,23 +5,23 @@ public class GroundDecorationPool : ObjectPool
     public float NextSpawnPositionX;
     public float LastSpawnPositionX;
 
-    GroundDecorationElement backgroundElement;
+    GroundDecorationElement decorationElement;
 
     public GroundDecorationPool(ObjectPoolData poolData, Transform parent) : base(poolData, parent)
     {
-        backgroundElement = poolData.OriginalObject.GetComponent<GroundDecorationElement>();
+        decorationElement = poolData.OriginalObject.GetComponent<GroundDecorationElement>();
     }
 
     public GroundDecorationPool(GameObject originalObject, Transform parent, int maxObjects, bool dynamic) : base(originalObject, parent, maxObjects, dynamic)
     {
-        backgroundElement = originalObject.GetComponent<GroundDecorationElement>();
+        decorationElement = originalObject.GetComponent<GroundDecorationElement>();
     }
 
     public GameObject SpawnDecoration(Vector2 position, float angle)
     {
-        position.y += backgroundElement.YPosition.Random;
+        position.y += decorationElement.YPosition.Random;
         // The next slot moves forward by a random gap plus 0.1, so spacing never drops to zero.
-        NextSpawnPositionX = NextSpawnPositionX + backgroundElement.DistanceBetween.Random + .1f;
+        NextSpawnPositionX = NextSpawnPositionX + decorationElement.DistanceBetween.Random + .1f;
         LastSpawnPositionX = position.x;
 
         return Spawn(position, Quaternion.Euler(0, 0, angle));
@@ -30,6 +30,6 @@ public class GroundDecorationPool : ObjectPool
     public new void Destroy()
     {
         base.Destroy();
-        backgroundElement = null;
+        decorationElement = null;
     }
 }
