@@ -14,10 +14,10 @@ public class ObjectPoolManager : Singleton<ObjectPoolManager>
 
         pools = new Dictionary<string, ObjectPool>();
 
-        foreach (var pool in PoolDataList)
+        foreach (var poolData in PoolDataList)
         {
             // Pool names must be unique; Add throws on a duplicate.
-            pools.Add(pool.Name, new ObjectPool(pool, InitialParent));
+            pools.Add(poolData.Name, new ObjectPool(poolData, InitialParent));
         }
     }
 
