@@ -54,19 +54,19 @@ public class ScorePole : Interactable
         float timeout = 5f;
 
         // The cast yields null for any profile that is not a Play Games profile.
-        PlayGamesUserProfile _profile = profile as PlayGamesUserProfile;
+        PlayGamesUserProfile playGamesProfile = profile as PlayGamesUserProfile;
 
         // Waits up to five seconds for the profile image to load. The timeout is decremented
         // inside the condition, so it only counts down while the image is still missing.
-        while (_profile.image == null && (timeout -= Time.deltaTime) > 0)
+        while (playGamesProfile.image == null && (timeout -= Time.deltaTime) > 0)
         {
             yield return null;
         }
 
-        if (_profile.image != null)
+        if (playGamesProfile.image != null)
         {
             Debug.Log("Setting picture");
-            createdSprite = Sprite.Create(_profile.image, new Rect(0,0, _profile.image.width, _profile.image.height), new Vector2(0.5f, 0.5f));
+            createdSprite = Sprite.Create(playGamesProfile.image, new Rect(0,0, playGamesProfile.image.width, playGamesProfile.image.height), new Vector2(0.5f, 0.5f));
             photoSprite.sprite = createdSprite;
         }
         else
