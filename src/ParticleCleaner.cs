@@ -19,7 +19,7 @@ public class ParticleCleaner : MonoBehaviour {
     public float Delay; // min time to exist
     public bool DisableOnly;
 
-    float timer;
+    float enableTime;
 
     void Awake() {
         particles = GetComponent<ParticleSystem>();
@@ -37,7 +37,7 @@ public class ParticleCleaner : MonoBehaviour {
     void OnEnable()
     {
         // The enable time is recorded so each reuse of a pooled object waits Delay again.
-        timer = Time.time;
+        enableTime = Time.time;
         StartCoroutine(CleanerUpdate());
     }
 
@@ -50,7 +50,7 @@ public class ParticleCleaner : MonoBehaviour {
             }
             if (!particles.IsAlive() || Vector2.Distance(transform.position, cameraTransform.position) > MAX_DISTANCE_FROM_CAMERA || DisableOnly)
             {
-                if (Time.time - Delay > timer)
+                if (Time.time - Delay > enableTime)
                 {
                     // Pooled effects are deactivated instead of destroyed, and deactivation stops
                     // this coroutine.
