@@ -11,7 +11,7 @@ public class Follow : MonoBehaviour {
 
     private Transform transform;
     private bool initialized;
-    private Vector3 tmp;
+    private Vector3 targetPosition;
     bool destroy = true;
 
 	void Awake () {
@@ -33,14 +33,14 @@ public class Follow : MonoBehaviour {
 	void FixedUpdate () {
 		if (initialized) {
             if (followTransform != null) {
-                tmp = followTransform.position;
+                targetPosition = followTransform.position;
                 if(axes.x == 0) {
-                    tmp.x = 0;
+                    targetPosition.x = 0;
                 }
                 if(axes.y == 0) {
-                    tmp.y = 0;
+                    targetPosition.y = 0;
                 }
-                transform.position = tmp + offset;
+                transform.position = targetPosition + offset;
             } else if(destroy) {
                 // The follower is destroyed with its target unless Initialize was called with
                 // destroy set to false.
