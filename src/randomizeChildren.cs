@@ -66,8 +66,8 @@ public class randomizeChildren : MonoBehaviour {
 				sources[i].Translate(UnityEngine.Random.Range(0f, randomOffset.x), UnityEngine.Random.Range(0f, randomOffset.y), UnityEngine.Random.Range(0f, randomOffset.z)); 
 				sources[i].transform.RotateAround(sources[i].position ,Vector3.forward, UnityEngine.Random.Range(-randomRotation , randomRotation)); 
 				// With randomScale 0.15 the factor falls in 0.85 to 1.15.
-				float randomScale2 = 1f - UnityEngine.Random.Range( - randomScale, randomScale);
-				sources[i].transform.localScale  = sources[i].localScale * randomScale2; 
+				float scaleFactor = 1f - UnityEngine.Random.Range( - randomScale, randomScale);
+				sources[i].transform.localScale  = sources[i].localScale * scaleFactor; 
 			}
 		}
     }
