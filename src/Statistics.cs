@@ -23,7 +23,7 @@ public class Statistics : Singleton<Statistics>
     /// Saved total distance at start, so the running total becomes this plus the current run's
     /// distance.
     /// </summary>
-    int lastTopDist;
+    int startTotalDistance;
 
     int _bulletsFired;
     int _enemiesKilled;
@@ -80,7 +80,7 @@ public class Statistics : Singleton<Statistics>
 
     public void Initialize()
     {
-        lastTopDist = PlayerData.TotalStatistics.distanceTraveled;
+        startTotalDistance = PlayerData.TotalStatistics.distanceTraveled;
         
         enemiesKilledList = new Dictionary<EnemyManager.EnemyType, int>();
         // Assumes EnemyType values 0 to 19; values outside that range get no entry.
@@ -100,7 +100,7 @@ public class Statistics : Singleton<Statistics>
         if (PersistentSingleton<GameManager>.Instance.state == GameManager.GameState.GAME)
         {
             
-            PlayerData.TotalStatistics.distanceTraveled = lastTopDist + PlayerData.currentDistance;
+            PlayerData.TotalStatistics.distanceTraveled = startTotalDistance + PlayerData.currentDistance;
             PersistentSingleton<Achievements>.Instance.Checkachievement(Achievements.AchievementType.Distance);
 
             // Whole seconds since the last ground contact change.
