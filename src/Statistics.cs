@@ -83,8 +83,8 @@ public class Statistics : Singleton<Statistics>
         startTotalDistance = PlayerData.TotalStatistics.distanceTraveled;
         
         enemiesKilledList = new Dictionary<EnemyManager.EnemyType, int>();
-        // Assumes EnemyType values 0 to 19; values outside that range get no entry.
-        for (int i = 0; i < 20; i++)
+        // Every EnemyType value below COUNT (0 to 19) gets an entry; COUNT itself gets none.
+        for (int i = 0; i < (int)EnemyManager.EnemyType.COUNT; i++)
         {
             enemiesKilledList[(EnemyManager.EnemyType)i] = 0;
         }
