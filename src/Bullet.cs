@@ -185,7 +185,7 @@ public class Bullet : DestroyableObject {
 						shootTime++;
 
 						if (killCount == 3) {
-							Singleton<StreakManager>.Instance.AddStrikeToList (StreakManager.StreakType.Farmed);
+							Singleton<StreakManager>.Instance.AwardStreak (StreakManager.StreakType.Farmed);
 						}
 					}
 				}

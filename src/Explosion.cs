@@ -78,7 +78,7 @@ public class Explosion : SimpleDestroy {
 
 			// Only smash explosions record a streak, exactly once, on the third enemy hit.
 			if(killCount == 3 && type.Equals(ExplosionType.SMASH)){
-				Singleton<StreakManager>.Instance.AddStrikeToList(StreakManager.StreakType.Smash);
+				Singleton<StreakManager>.Instance.AwardStreak(StreakManager.StreakType.Smash);
 			}
 		}
 		base.OnTriggerEnter2D (collider);

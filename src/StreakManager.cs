@@ -81,18 +81,18 @@ public class StreakManager : Singleton<StreakManager>
         CheckPlumberKill();
         CheckMultiStreaks();
 
-        if (type.Equals(EnemyManager.EnemyType.MEGAHOG)) AddStrikeToList(StreakType.Achilles);
+        if (type.Equals(EnemyManager.EnemyType.MEGAHOG)) AwardStreak(StreakType.Achilles);
 
         if (killedBy != null)
         {
-            if (killedBy.Equals(KillStreak.KilledBy.DUNK)) AddStrikeToList(StreakType.Dunk);
-            else if (killedBy.Equals(KillStreak.KilledBy.HOOP)) AddStrikeToList(StreakType.Hoop);
-            else if (killedBy.Equals(KillStreak.KilledBy.LASER) && type.Equals(EnemyManager.EnemyType.BULDOGER)) AddStrikeToList(StreakType.Mirror);
-            else if (killedBy.Equals(KillStreak.KilledBy.REFLECTED)) AddStrikeToList(StreakType.Strike);
+            if (killedBy.Equals(KillStreak.KilledBy.DUNK)) AwardStreak(StreakType.Dunk);
+            else if (killedBy.Equals(KillStreak.KilledBy.HOOP)) AwardStreak(StreakType.Hoop);
+            else if (killedBy.Equals(KillStreak.KilledBy.LASER) && type.Equals(EnemyManager.EnemyType.BULDOGER)) AwardStreak(StreakType.Mirror);
+            else if (killedBy.Equals(KillStreak.KilledBy.REFLECTED)) AwardStreak(StreakType.Strike);
             else if (killedBy.Equals(KillStreak.KilledBy.GUNBLADE) && 
                 type.Equals(EnemyManager.EnemyType.LONGNOSE) && 
                 PlayerData.powerUpsData[PowerUpData.PowerUpType.GUNBLADE].UnlockedLevel == 1)
-                AddStrikeToList(StreakType.Jousting);
+                AwardStreak(StreakType.Jousting);
         }
     }
 
@@ -104,13 +104,13 @@ public class StreakManager : Singleton<StreakManager>
     {
         switch (CountStreaks())
         {
-            case 4: AddStrikeToList(StreakType.Double); break;
-            case 6: AddStrikeToList(StreakType.Triple); break;
-            case 12: AddStrikeToList(StreakType.Multi); break;
-            case 20: AddStrikeToList(StreakType.Ultra); break;
-            case 30: AddStrikeToList(StreakType.Monster); break;
+            case 4: AwardStreak(StreakType.Double); break;
+            case 6: AwardStreak(StreakType.Triple); break;
+            case 12: AwardStreak(StreakType.Multi); break;
+            case 20: AwardStreak(StreakType.Ultra); break;
+            case 30: AwardStreak(StreakType.Monster); break;
             case 35:
-                AddStrikeToList(StreakType.MrTruck);
+                AwardStreak(StreakType.MrTruck);
                 index[StreakType.MrTruck] = killedEnemies.Count;
                 break;
         }
@@ -120,10 +120,10 @@ public class StreakManager : Singleton<StreakManager>
     {
         switch (CountMultiStreaks())
         {
-            case 2: AddStrikeToList(StreakType.Synchro); break;
-            case 3: AddStrikeToList(StreakType.HatTrick); break;
+            case 2: AwardStreak(StreakType.Synchro); break;
+            case 3: AwardStreak(StreakType.HatTrick); break;
             case 4:
-                AddStrikeToList(StreakType.ClintEastwood);
+                AwardStreak(StreakType.ClintEastwood);
                 index[StreakType.ClintEastwood] = killedEnemies.Count;
                 break;
         }
@@ -172,7 +172,7 @@ public class StreakManager : Singleton<StreakManager>
         if (killedEnemies.Count - index[StreakType.Rampage] >= 12 && Time.time - killedEnemies[killedEnemies.Count - 12].time <= 10)
         {
             index[StreakType.Rampage] = killedEnemies.Count;
-            AddStrikeToList(StreakType.Rampage);
+            AwardStreak(StreakType.Rampage);
         }
     }
 
@@ -185,7 +185,7 @@ public class StreakManager : Singleton<StreakManager>
             Time.time - killedEnemies[killedEnemies.Count - 2].time <= 0.05f)
         {
             index[StreakType.Spotlight] = killedEnemies.Count;
-            AddStrikeToList(StreakType.Spotlight);
+            AwardStreak(StreakType.Spotlight);
         }
     }
 
@@ -202,7 +202,7 @@ public class StreakManager : Singleton<StreakManager>
             }
 
             index[StreakType.Hadouken] = killedEnemies.Count;
-            AddStrikeToList(StreakType.Hadouken);
+            AwardStreak(StreakType.Hadouken);
         }
     }
 
@@ -212,7 +212,7 @@ public class StreakManager : Singleton<StreakManager>
         // this check has no index, so it can award again on the next kill.
         if (killedEnemies.Count >= 3 && Time.time - killedEnemies[killedEnemies.Count - 2].time <= 0.1f && killedEnemies[killedEnemies.Count - 2].killedBy.Equals(KillStreak.KilledBy.JUMP) && killedEnemies[killedEnemies.Count - 3].killedBy.Equals(KillStreak.KilledBy.JUMP))
         {
-            AddStrikeToList(StreakType.OneJump);
+            AwardStreak(StreakType.OneJump);
         }
     }
 
@@ -220,7 +220,7 @@ public class StreakManager : Singleton<StreakManager>
     {
         if (killedEnemies.Count - index[StreakType.Slasher] >= 3 && killedEnemies[killedEnemies.Count - 1].killedBy.Equals(KillStreak.KilledBy.GUNBLADE) && killedEnemies[killedEnemies.Count - 2].killedBy.Equals(KillStreak.KilledBy.GUNBLADE) && killedEnemies[killedEnemies.Count - 3].killedBy.Equals(KillStreak.KilledBy.GUNBLADE))
         {
-            AddStrikeToList(StreakType.Slasher);
+            AwardStreak(StreakType.Slasher);
             index[StreakType.Slasher] = killedEnemies.Count;
         }
     }
@@ -229,7 +229,7 @@ public class StreakManager : Singleton<StreakManager>
     {
         if (killedEnemies.Count - index[StreakType.ItalianPlumber] >= 3 && killedEnemies[killedEnemies.Count - 1].killedBy.Equals(KillStreak.KilledBy.JUMP) && killedEnemies[killedEnemies.Count - 2].killedBy.Equals(KillStreak.KilledBy.JUMP) && killedEnemies[killedEnemies.Count - 3].killedBy.Equals(KillStreak.KilledBy.JUMP))
         {
-            AddStrikeToList(StreakType.ItalianPlumber);
+            AwardStreak(StreakType.ItalianPlumber);
             index[StreakType.ItalianPlumber] = killedEnemies.Count;
         }
     }
@@ -238,12 +238,12 @@ public class StreakManager : Singleton<StreakManager>
     {
         if (killedEnemies.Count - index[StreakType.AngryBird] >= 3 && killedEnemies[killedEnemies.Count - 1].playerInTheAir && killedEnemies[killedEnemies.Count - 2].playerInTheAir && killedEnemies[killedEnemies.Count - 3].playerInTheAir)
         {
-            AddStrikeToList(StreakType.AngryBird);
+            AwardStreak(StreakType.AngryBird);
             index[StreakType.AngryBird] = killedEnemies.Count;
         }
     }
 
-    public void AddStrikeToList(StreakType type)
+    public void AwardStreak(StreakType type)
     {
         PlayerData.TotalStatistics.streaks[type]++;
         ScreenManager.GetScreen<StreakScreen>().DisplayStreak(streakData[type]);
