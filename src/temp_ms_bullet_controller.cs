@@ -34,7 +34,7 @@ public class temp_ms_bullet_controller : MonoBehaviour
 
     void OnCollisionEnter2D()
     {
-        GameObject hitFX = Instantiate(explosionFX, transform.position, Quaternion.identity) as GameObject;
+        GameObject hitFX = Instantiate(explosionFX, transform.position, Quaternion.identity);
 
         Destroy(hitFX, maxFxTime);
         Destroy(this.gameObject, 0);
