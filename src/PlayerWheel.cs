@@ -14,7 +14,7 @@ public class PlayerWheel : MonoBehaviour
     /// Ground objects currently in contact; the wheel counts as grounded while this list is
     /// non-empty.
     /// </summary>
-    List<GameObject> list;
+    List<GameObject> groundContacts;
 
     [HideInInspector]
     public PolygonCollider2D edge;
@@ -30,7 +30,7 @@ public class PlayerWheel : MonoBehaviour
     void Awake()
     {
         InitializeFx();
-        list = new List<GameObject>();
+        groundContacts = new List<GameObject>();
         wheelCollider = GetComponent<Collider2D>();
         filter = new ContactFilter2D();
         filter.SetLayerMask(1 << LayerMask.NameToLayer("GROUND"));
@@ -82,10 +82,10 @@ public class PlayerWheel : MonoBehaviour
         {
             // Each ground object is counted once, so a second contact with the same piece does not
             // restart the dust.
-            if (!list.Contains(collision.collider.gameObject))
+            if (!groundContacts.Contains(collision.collider.gameObject))
             {
                 isTouchingGround = true;
-                list.Add(collision.collider.gameObject);
+                groundContacts.Add(collision.collider.gameObject);
 
                 dustParticles.transform.position = collision.contacts[0].point;
                 contact = collision.contacts[0].point;
@@ -106,10 +106,10 @@ public class PlayerWheel : MonoBehaviour
     {
         if (other.collider.gameObject.layer == LayerMask.NameToLayer("GROUND"))
         {
-            list.Remove(other.collider.gameObject);
+            groundContacts.Remove(other.collider.gameObject);
 
             // Only the last ground piece leaving marks the wheel as airborne.
-            if (list.Count == 0)
+            if (groundContacts.Count == 0)
             {
                 isTouchingGround = false;
                 stopFXDelay = 0.1f;
