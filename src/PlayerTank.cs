@@ -1571,33 +1571,33 @@ public class PlayerTank : DestroyableObject {
                 // reuses a pooled LaserPart, and a new one is added only when needed.
                 reflectedLaser = true;
                 laserAngleVector = Quaternion.AngleAxis(barrels[i].transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
-                int tempCounter = 0;
+                int segment = 0;
 
                 while (reflectedLaser) {
                     bool raycastHit = false;
 
-                    if (tempCounter > 10) {
+                    if (segment > 10) {
                         Debug.LogError("Looped reflections!!!");
-                        // Reflection chains stop after eleven segments (tempCounter 0 through 10),
+                        // Reflection chains stop after eleven segments (segment 0 through 10),
                         // so a beam bouncing between two mirrors cannot loop forever within a
                         // frame.
                         break;
                     }
 
-                    if (laserParts[i].Count <= tempCounter) {
+                    if (laserParts[i].Count <= segment) {
                         laserParts[i].Add(Instantiate(PersistentSingleton<EffectsManager>.Instance.LaserLineRenderer).GetComponent<LaserPart>());
                     }
 
                     // The first segment takes the nearest hit. Later segments skip the collider
                     // they just bounced from, which keeps a reflected beam from hitting its own
                     // mirror again.
-                    if (tempCounter == 0) {
-                        hit = Physics2D.Raycast(laserBasePoint, laserAngleVector, laserParts[i][tempCounter].laserLength, layerMask);
+                    if (segment == 0) {
+                        hit = Physics2D.Raycast(laserBasePoint, laserAngleVector, laserParts[i][segment].laserLength, layerMask);
                         raycastHit = true;
                     } else {
-                        RaycastHit2D[] hits = Physics2D.RaycastAll(laserBasePoint, laserAngleVector, laserParts[i][tempCounter].laserLength, layerMask);
+                        RaycastHit2D[] hits = Physics2D.RaycastAll(laserBasePoint, laserAngleVector, laserParts[i][segment].laserLength, layerMask);
                         foreach (RaycastHit2D h in hits) {
-                            if (h.transform != null && laserParts[i][tempCounter - 1].refletedFrom != h.collider.gameObject) {
+                            if (h.transform != null && laserParts[i][segment - 1].refletedFrom != h.collider.gameObject) {
                                 raycastHit = true;
                                 hit = h;
                                 break;
@@ -1607,17 +1607,17 @@ public class PlayerTank : DestroyableObject {
 
 
                     if (!raycastHit || hit.transform == null) {
-                        laserParts[i][tempCounter].SetPosition(null, laserBasePoint, laserBasePoint + laserAngleVector * laserParts[i][tempCounter].laserLength, MushroomScale);
+                        laserParts[i][segment].SetPosition(null, laserBasePoint, laserBasePoint + laserAngleVector * laserParts[i][segment].laserLength, MushroomScale);
                         reflectedLaser = false;
                         break;
                     } else {
-                        laserParts[i][tempCounter].SetPosition(hit.collider.gameObject, laserBasePoint, hit.point, MushroomScale);
+                        laserParts[i][segment].SetPosition(hit.collider.gameObject, laserBasePoint, hit.point, MushroomScale);
 
 
-                        if (tempCounter == 0) {
+                        if (segment == 0) {
                             // The first segment's length shrinks to the hit distance plus 0.2.
                             // Later reflections reuse that stored length.
-                            laserParts[i][tempCounter].laserLength = Vector3.Distance(laserBasePoint, hit.point) + 0.2f;
+                            laserParts[i][segment].laserLength = Vector3.Distance(laserBasePoint, hit.point) + 0.2f;
                         }
 
                         DestroyableObject destroyable = hit.collider.transform.root.gameObject.GetComponent<DestroyableObject>();
@@ -1626,7 +1626,7 @@ public class PlayerTank : DestroyableObject {
                             hit.collider.tag.Equals("AirArmor") ||
                             hit.collider.tag.Equals("MirrorDrone")) {
                             if (hit.collider.tag.Equals("MirrorDrone")) {
-                                if (tempCounter == 0) {
+                                if (segment == 0) {
                                     // Mirror drones bounce by a fixed 90° on the first segment, or
                                     // 20° on later ones.
                                     laserAngle = 90;
@@ -1638,7 +1638,7 @@ public class PlayerTank : DestroyableObject {
                                 // For example, 10 units gives 45 × 10 / 20 = 22.5°, and it is 4
                                 // times that after a mirror.
                                 laserAngle = 45 * Vector3.Distance(hit.point, barrels[i].bulletSpawner.position) / 20;
-                                if (tempCounter > 0 && laserParts[i][tempCounter - 1].refletedFrom.tag.Equals("MirrorDrone")) {
+                                if (segment > 0 && laserParts[i][segment - 1].refletedFrom.tag.Equals("MirrorDrone")) {
                                     laserAngle *= 4;
                                 }
 
@@ -1650,12 +1650,12 @@ public class PlayerTank : DestroyableObject {
                                     enemyType = EnemyManager.EnemyType.BULDOGER;
                                 }
 
-                                if (tempCounter == 0) {
+                                if (segment == 0) {
                                     // Ground armor bounces the other way. For example, 10 units
                                     // gives -22.5°. After a mirror it uses 60 - 60 × d / 20, which
                                     // is 30° at 10 units.
                                     laserAngle = -45 * Vector3.Distance(hit.point, barrels[i].bulletSpawner.position) / 20;
-                                } else if (laserParts[i][tempCounter - 1].refletedFrom.tag.Equals("MirrorDrone")) {
+                                } else if (laserParts[i][segment - 1].refletedFrom.tag.Equals("MirrorDrone")) {
                                     laserAngle = 60 - 60 * Vector3.Distance(hit.point, barrels[i].bulletSpawner.position) / 20;
                                 }
                             }
@@ -1663,8 +1663,8 @@ public class PlayerTank : DestroyableObject {
                             // The beam is rotated around the hit point, then resized to the
                             // segment length, giving the next direction.
                             laserReflectionPoint = MyUtils.RotatePointAroundPivot(laserBasePoint, hit.point, new Vector3(0, 0, laserAngle)) - new Vector3(hit.point.x, hit.point.y);
-                            laserReflectionPoint = laserReflectionPoint.normalized * laserParts[i][tempCounter].laserLength + new Vector3(hit.point.x, hit.point.y);
-                            tempCounter++;
+                            laserReflectionPoint = laserReflectionPoint.normalized * laserParts[i][segment].laserLength + new Vector3(hit.point.x, hit.point.y);
+                            segment++;
                             laserAngleVector = laserReflectionPoint - new Vector3(hit.point.x, hit.point.y);
                             laserBasePoint = new Vector3(hit.point.x, hit.point.y);
 
@@ -1705,7 +1705,7 @@ public class PlayerTank : DestroyableObject {
 
                 // Segments past those used this frame are stopped so that they do not keep their
                 // old positions.
-                for (int j = tempCounter + 1; j < laserParts[i].Count; j++) {
+                for (int j = segment + 1; j < laserParts[i].Count; j++) {
                     laserParts[i][j].Stop();
                 }
             }
