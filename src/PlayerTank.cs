@@ -445,7 +445,7 @@ public class PlayerTank : DestroyableObject {
 
         // checks distance from terrain on each raycast
         float rayDistance = float.MaxValue;
-        float tempDistance = 0;
+        float hitDistance = 0;
         // Three downward rays at x-1, x and x+1, each up to 20 units long. The smallest distance
         // wins, so a tank over a gap edge still counts as near the ground.
         var origin = new Vector2(transform.position.x - 1, transform.position.y);
@@ -453,9 +453,9 @@ public class PlayerTank : DestroyableObject {
 
         for (int i = 0; i < 3; i++) {
             hit = Physics2D.Raycast(origin, -Vector2.up, 20, layerMask);
-            tempDistance = Vector2.Distance(origin, hit.point);
-            if (rayDistance > tempDistance) {
-                rayDistance = tempDistance;
+            hitDistance = Vector2.Distance(origin, hit.point);
+            if (rayDistance > hitDistance) {
+                rayDistance = hitDistance;
             }
 
             origin.x += 1f;
@@ -1418,14 +1418,14 @@ public class PlayerTank : DestroyableObject {
                 continue;
             }
 
-            float tempDistance = Vector2.Distance(e.lastPosition, transform.position);
+            float enemyDistance = Vector2.Distance(e.lastPosition, transform.position);
 
             var heading = ((Vector2) (e.lastPosition - transform.position));
             // Only enemies at least 2 units ahead count, and the nearest one wins. The result is
             // null when none qualify.
-            if (tempDistance < distance && heading.x >= 2) {
+            if (enemyDistance < distance && heading.x >= 2) {
                 target = e;
-                distance = tempDistance;
+                distance = enemyDistance;
             }
         }
 
