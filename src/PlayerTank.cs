@@ -199,12 +199,12 @@ public class PlayerTank : DestroyableObject {
             collisionInfos[i].onTriggerEnter2D += OnTriggerEnter2D;
         }
 
-        HingeJoint2D[] _wheelJoints = GetComponentsInChildren<HingeJoint2D>();
+        HingeJoint2D[] hingeJoints = GetComponentsInChildren<HingeJoint2D>();
 
         wheelJoints = new List<HingeJoint2D>();
-        for (int i = 0; i < _wheelJoints.Length; i++) {
-            if (_wheelJoints[i].tag.Equals("Wheel"))
-                wheelJoints.Add(_wheelJoints[i]);
+        for (int i = 0; i < hingeJoints.Length; i++) {
+            if (hingeJoints[i].tag.Equals("Wheel"))
+                wheelJoints.Add(hingeJoints[i]);
         }
 
         barrels = new List<Barrel>() {barrelObject};
