@@ -531,35 +531,35 @@ public class PlayerTank : DestroyableObject {
     }
 
     private void UpdateBonusShields() {
-        bool active;
+        bool wasActive;
         
-        active = invincibilityEffectActive;
+        wasActive = invincibilityEffectActive;
         // The invincibility effect only shows once 0.1 s of the timer has passed. It starts and
         // stops only on state changes, so the particles are not restarted every frame.
         invincibilityEffectActive = invincibilityTimer > 0f && InvincibilityDuration - invincibilityTimer > 0.1f;
         if (invincibilityEffectActive) {
-            if (invincibilityBreakParticles != null && !active) {
+            if (invincibilityBreakParticles != null && !wasActive) {
                 invincibilityParticles.Play();
                 invincibilityEffect.SetActive(true);
             }    
         } else {
-            if (invincibilityBreakParticles != null && active) {
+            if (invincibilityBreakParticles != null && wasActive) {
                 invincibilityParticles.Stop();
                 invincibilityBreakParticles.Play();
             }    
         }
         
-        active = bonusShieldEffectActive;
+        wasActive = bonusShieldEffectActive;
         // The bonus shield effect is tied to HP above 1. The break effect plays when HP falls back
         // to 1.
         bonusShieldEffectActive = HP > 1;
         if (bonusShieldEffectActive) {
-            if (bonusShieldBreakParticles != null && !active) {
+            if (bonusShieldBreakParticles != null && !wasActive) {
                 bonusShieldParticles.Play();
                 bonusShieldEffect.SetActive(true);
             }    
         } else {
-            if (bonusShieldBreakParticles != null && active) {
+            if (bonusShieldBreakParticles != null && wasActive) {
                 bonusShieldParticles.Stop();
                 bonusShieldBreakParticles.Play();
             }    
