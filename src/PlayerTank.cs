@@ -788,12 +788,12 @@ public class PlayerTank : DestroyableObject {
                 // speed of 18, or 20 when the double jump is unlocked, instead of adding to the
                 // fall.
                 if (jumpCount > 0 && jumpCount < maxJumpCount) {
-                    float shootJumpSpeed = 18f;
+                    float airJumpSpeed = 18f;
                     if (PlayerData.powerUpsData[PowerUpData.PowerUpType.DOUBLE_JUMP].UnlockedLevel >= 0) {
-                        shootJumpSpeed = 20f;
+                        airJumpSpeed = 20f;
                     }
 
-                    tankRigidbody.velocity = new Vector3(tankRigidbody.velocity.x + 2, shootJumpSpeed);
+                    tankRigidbody.velocity = new Vector3(tankRigidbody.velocity.x + 2, airJumpSpeed);
                     dropedBomb = false;
                     jumpCount++;
                     jumped = true;
