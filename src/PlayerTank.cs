@@ -696,8 +696,8 @@ public class PlayerTank : DestroyableObject {
                         AudioManager.PlaySound(barrels[i].transform.position, "shoot_std_shell");
                     }
                     
-                    Vector3 barrelAngle = Quaternion.AngleAxis(barrels[i].transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
-                    StartCoroutine(Recoil(barrelAngle));
+                    Vector3 barrelDirection = Quaternion.AngleAxis(barrels[i].transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
+                    StartCoroutine(Recoil(barrelDirection));
                 }
             }
         }
@@ -725,31 +725,31 @@ public class PlayerTank : DestroyableObject {
         }
     }
 
-    private IEnumerator Recoil(Vector3 angle) {
+    private IEnumerator Recoil(Vector3 direction) {
         // Recoil pushes opposite the barrel direction. Backward push is scaled up to at most 10,
         // and downward push is held within 0.1, so recoil never lifts the tank.
-        angle = -angle;
-        angle.y = Mathf.Clamp(angle.y, -0.1f, 0f);
-        angle.x = Mathf.Clamp(angle.x, -1f, 0f) * 10f;
+        direction = -direction;
+        direction.y = Mathf.Clamp(direction.y, -0.1f, 0f);
+        direction.x = Mathf.Clamp(direction.x, -1f, 0f) * 10f;
 
         // Several barrels divide the recoil by 3. Upgraded rapid fire cuts it to 75%, and big
         // bullets double it.
         if (Singleton<PowerUpsManager>.Instance.activePowerUps.Contains(PowerUpData.PowerUpType.MULTI_BARREL)) {
-            angle /= 3f;
+            direction /= 3f;
         }
 
         if (Singleton<PowerUpsManager>.Instance.activePowerUps.Contains(PowerUpData.PowerUpType.RAPID_FIRE) && (PlayerData.powerUpsData[PowerUpData.PowerUpType.RAPID_FIRE].UnlockedLevel >= 1)) {
-            angle *= 0.75f;
+            direction *= 0.75f;
         }
 
         if (Singleton<PowerUpsManager>.Instance.activePowerUps.Contains(PowerUpData.PowerUpType.BIG_BULLET)) {
-            angle *= 2f;
+            direction *= 2f;
         }
 
         // The force is applied two physics steps after the shot.
         yield return new WaitForFixedUpdate();
         yield return new WaitForFixedUpdate();
-        tankRigidbody.AddForce(angle * 5000f, ForceMode2D.Force);
+        tankRigidbody.AddForce(direction * 5000f, ForceMode2D.Force);
     }
 
     private void SetForceField(bool enabled) {
@@ -1247,7 +1247,7 @@ public class PlayerTank : DestroyableObject {
                 }
                 
                 //Calculate of vector
-                Vector3 barrelAngle = Quaternion.AngleAxis(barrels[i].transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
+                Vector3 barrelDirection = Quaternion.AngleAxis(barrels[i].transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
                 if (Singleton<PowerUpsManager>.Instance.activePowerUps.Contains(PowerUpData.PowerUpType.BIG_BULLET)) {
                     // Big bullets slow the prediction to 3/4. For an arc, gravity is also halved.
                     trajectorySpeed = (trajectorySpeed * 3f) / 4f;
@@ -1259,7 +1259,7 @@ public class PlayerTank : DestroyableObject {
                 // Speed is divided by 50 to turn it into the velocity the predictor expects. For
                 // example, 700 along the barrel gives 14. Straight shots ignore gravity. Arcs add
                 // the tank's horizontal speed.
-                Vector2 initSpeed = (Vector2) (barrelAngle * trajectorySpeed / 50.0f);
+                Vector2 initSpeed = (Vector2) (barrelDirection * trajectorySpeed / 50.0f);
                 if(trajectoryIsStraight) {
                     trajectoryGravityScale = 0;
                 } else {
