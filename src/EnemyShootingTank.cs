@@ -33,15 +33,15 @@ public class EnemyShootingTank : EnemyTank {
 
 	public override void Attack()
 	{
-		int rnd = Random.Range(0, bulletSpawners.Length);
+		int spawnerIndex = Random.Range(0, bulletSpawners.Length);
 
 		// Missiles push the launcher body back by 10.
 		if (enemyType.Equals (EnemyManager.EnemyType.MISSILE_TANK)) {
-			bullet = ProjectileManager.Spawn<GameObject>(BulletType.EnemyMissile, bulletSpawners[rnd].position, bulletSpawners[rnd].rotation);
-			bulletSpawners[rnd].parent.GetComponent<Rigidbody2D>().AddForce(Vector2.right * 10, ForceMode2D.Impulse);
+			bullet = ProjectileManager.Spawn<GameObject>(BulletType.EnemyMissile, bulletSpawners[spawnerIndex].position, bulletSpawners[spawnerIndex].rotation);
+			bulletSpawners[spawnerIndex].parent.GetComponent<Rigidbody2D>().AddForce(Vector2.right * 10, ForceMode2D.Impulse);
 			AudioManager.PlaySound(TankRigidbody.position, "enemy_missile_launch", false);
 		} else {
-			bullet = ProjectileManager.Spawn<GameObject>(BulletType.EnemyDefault, bulletSpawners[rnd].position, bulletSpawners[rnd].rotation);
+			bullet = ProjectileManager.Spawn<GameObject>(BulletType.EnemyDefault, bulletSpawners[spawnerIndex].position, bulletSpawners[spawnerIndex].rotation);
 			if (enemyType.Equals (EnemyManager.EnemyType.MINI_SHOOTING_TANK)) {
 				// The mini tank's shells and their particles are scaled down to 40%.
 				bullet.transform.localScale = new Vector3 (0.4f, 0.4f, 1);
