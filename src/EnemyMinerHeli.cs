@@ -24,8 +24,8 @@ public class EnemyMinerHeli : Enemy {
 		// mine every 3 s until the heli is destroyed.
 		while (! destroyed) {
 			yield return new WaitForSeconds (3);
-			GameObject bomb = GameObject.Instantiate (PersistentSingleton<ResourcesManager>.Instance.mine);
-			bomb.transform.position = mineSpawner.position;
+			GameObject mine = GameObject.Instantiate (PersistentSingleton<ResourcesManager>.Instance.mine);
+			mine.transform.position = mineSpawner.position;
 		}
 	}
 
