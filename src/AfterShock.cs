@@ -12,7 +12,7 @@ public class AfterShock : MonoBehaviour
 	void Awake()
 	{
 		shockPoints = new List<Vector2>();
-		Vector3 v = new Vector3(3, 10);
+		Vector3 rayOffset = new Vector3(3, 10);
 		// Without the smash upgrade, only half the points are used: 5 instead of 10.
 		if (PlayerData.powerUpsData[PowerUpData.PowerUpType.SMASH].UnlockedLevel < 1)
 		{
@@ -29,10 +29,10 @@ public class AfterShock : MonoBehaviour
 		{
             // Points start 3 units ahead and 10 up, spaced 2 apart; a ray that misses the ground
             // gives no point.
-            var hit = Physics2D.Raycast(PersistentSingleton<GameManager>.Instance.Player.transform.position + v, Vector2.down, 50, 1 << LayerMask.NameToLayer("GROUND"));
+            var hit = Physics2D.Raycast(PersistentSingleton<GameManager>.Instance.Player.transform.position + rayOffset, Vector2.down, 50, 1 << LayerMask.NameToLayer("GROUND"));
             if (hit.collider != null)
                 shockPoints.Add(hit.point);
-			v.x += 2;
+			rayOffset.x += 2;
 		}
 
 		StartCoroutine(ApplyShock());
