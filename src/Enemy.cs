@@ -247,10 +247,10 @@ public class Enemy : DestroyableObject {
 					// lifted wrecks always rotate.
 					if (rigidBody.angularVelocity == 0) {
 						int sign = Random.Range(0, 2);
-						float rand = Random.Range(0f, 30) + 50;
+						float spin = Random.Range(0f, 30) + 50;
 						if (sign == 1)
-							rand *= -1;
-						rigidBody.angularVelocity = rand;
+							spin *= -1;
+						rigidBody.angularVelocity = spin;
 					}
 				}
 			}
