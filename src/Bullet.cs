@@ -86,7 +86,7 @@ public class Bullet : DestroyableObject {
         collision.collider.gameObject.layer == LayerMask.NameToLayer("ENEMY")){
             Explode (collision.collider.gameObject.layer == LayerMask.NameToLayer("GROUND"));
 
-            if (collision.collider.gameObject.gameObject.layer == LayerMask.NameToLayer("ENEMY")) {
+            if (collision.collider.gameObject.layer == LayerMask.NameToLayer("ENEMY")) {
                 Effect (collision.collider, true);
             } else {
                 Die (); 
@@ -107,10 +107,10 @@ public class Bullet : DestroyableObject {
 		if(collider.gameObject.layer == LayerMask.NameToLayer("ENEMY_BULLET") && gameObject.layer == LayerMask.NameToLayer("PLAYER_BULLET")){
 			Effect(collider, true);
 		}else if(collider.gameObject.layer == LayerMask.NameToLayer("GROUND") || collider.gameObject.layer == LayerMask.NameToLayer("CEILING") ||
-            collider.gameObject.gameObject.layer == LayerMask.NameToLayer("ENEMY")){
+            collider.gameObject.layer == LayerMask.NameToLayer("ENEMY")){
 			Explode (collider.gameObject.layer == LayerMask.NameToLayer("GROUND"));
 
-            if (collider.gameObject.gameObject.layer == LayerMask.NameToLayer("ENEMY")) {
+            if (collider.gameObject.layer == LayerMask.NameToLayer("ENEMY")) {
 				Effect (collider, true);
             } else {
                 Die();
