@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test starts from a cleared world and its own PlayerPrefs file, as a fresh start of the game.
+/// Each test starts from a cleared world, its own PlayerPrefs file and the same random sequence, as a fresh start of the game.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefsPath);
         EngineHost.Reset();
+        UnityEngine.Random.InitState(0);
     }
 
     public virtual void Dispose()

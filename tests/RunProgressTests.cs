@@ -122,7 +122,7 @@ public class RunProgressTests : SceneTest
             Program.Run(1f);
         }
         Assert.True(PlayerData.currentDistance > 1100);
-        var ahead = RunUntil(() => Object.FindObjectsOfType<Enemy>().FirstOrDefault(e => e.transform.position.x > Game.Player.transform.position.x));
+        var ahead = RunUntil(() => Object.FindObjectsOfType<Enemy>().Where(e => e.transform.position.x > Game.Player.transform.position.x).OrderBy(e => e.transform.position.x).FirstOrDefault());
         Program.Run(0.5f);
         // Enemies far from the camera are taken out of play, so one that stays shows the camera still follows.
         Assert.True(ahead && ahead.gameObject.activeInHierarchy);
